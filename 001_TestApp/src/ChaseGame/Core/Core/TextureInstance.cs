@@ -1,0 +1,46 @@
+using System;
+using Android.Graphics;
+using OpenTK.Graphics.ES11;
+using Android.Opengl;
+using Android.Content;
+using Android.Runtime;
+using Java.IO;
+
+namespace Core
+{
+	public class TextureInstance : IDisposable
+	{
+		public int gl_texture_id;
+		
+		public TextureInstance ()
+		{
+		}
+
+		public TextureInstance(int texture_id)
+		{
+			this.gl_texture_id = texture_id;
+		}
+		
+		public void Dispose(){
+			if(gl_texture_id != 0){
+				GL.DeleteTextures(1, ref gl_texture_id);
+				gl_texture_id = 0;
+			}
+			
+		}
+		
+		public void CreateTexture(){
+			int gl_texture_id_1 = 0;
+			GL.GenTextures(1, out gl_texture_id_1);
+			GL.BindTexture((All)All.Texture2D, (int)gl_texture_id_1);
+
+			GL.TexImage2D((All)All.Texture2D, 0, (int)All.Rgba, 1024, 1024, 0,
+			                      (All)All.Rgba, (All)All.UnsignedByte, IntPtr.Zero);
+
+			GL.TexParameterx((All)All.Texture2D, (All)All.TextureMinFilter, (int)All.Linear);
+			GL.TexParameterx((All)All.Texture2D, (All)All.TextureMagFilter, (int)All.Linear);
+			gl_texture_id = gl_texture_id_1;
+		}
+		
+	}
+}

@@ -1,0 +1,32 @@
+using System;
+using Core.Classes.Render.Assets;
+using Microsoft.Xna.Framework;
+using Core.Classes.Render.Assets.Transitions;
+using Core.Classes.Platform;
+
+namespace TestApp {
+    public class VIPButtonAsset : AssetGroupButton  {
+        float scale_degree;
+        Asset VIPInside;
+        public VIPButtonAsset() {
+            Align = Asset.RenderAlign.Center;
+            start_transition = new SlideTransition() { duration = 500, direction = SlideTransition.Direction.Bottom2Top };
+            end_transition = new SlideTransition() { duration = 500, direction = SlideTransition.Direction.Bottom2Top };
+            click_callback = delegate() { PlatformFunctions.UnlockInApp("vip_upgrade"); };
+            Scale = new Vector2(0.5f, 0.5f);
+            VIPInside = new Asset()
+            {
+                asset = "vip_upgrade",
+                Align = RenderAlign.Center,
+            };
+            AddAssets(new Asset[] { VIPInside });
+        }
+        public override void update()
+        {
+            scale_degree += 0.02f;
+            if (scale_degree >= 360) scale_degree = 0;
+            VIPInside.Scale = new Vector2(0.5f + (float)Math.Sin(scale_degree) * 0.06f, 0.5f + (float)Math.Sin(scale_degree) * 0.06f);
+            base.update();
+        }
+    }
+}
