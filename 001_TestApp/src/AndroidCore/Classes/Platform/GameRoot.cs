@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Media;
 using Core.Classes.Render;
 using Core.Classes.Render.Assets;
-using Core.Classes.Str;
 using Core.Classes.Game.Overlays;
 using Newtonsoft.Json;
 

@@ -8,8 +8,6 @@ using Android.Views;
 using Android.Widget;
 using OpenTK.Platform.Android;
 using Microsoft.Xna.Framework;
-using Android.Webkit;
-using Android.Preferences;
 using Core.Classes.Platform;
 using Core.Classes.Platform.AndroidBase;
 using Core.Platform.AndroidBase.Billing;

@@ -1,7 +1,6 @@
 using System;
 using Android.Graphics;
 using OpenTK.Graphics.ES11;
-using Android.Opengl;
 using Android.Content;
 using Android.Runtime;
 using Java.IO;

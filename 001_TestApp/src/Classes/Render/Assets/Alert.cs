@@ -2,12 +2,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Core.Classes.Render.Assets;
 using Core.Classes.Game;
-using recorder.Messages;
-using recorder;
-using Core.Classes.System.Hosting;
-using Core.Classes.System;
 using Core.Classes.Platform;
-using Core.Classes.System.Recorder.Messages;
 
 namespace Core.Classes.Render
 {

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Core.Classes.Game;
 using Core.Classes.Render.Assets;
-using Core.Classes.System.Recorder.Messages;
 
 namespace Core.Classes.Render.Assets
 {

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 
 using Core.Classes.Game;
 using System.Collections.Generic;
-using Core.Classes.Game.Events;
 using Core.Classes.Game.Overlays;
 using Core.Classes.Platform;
 

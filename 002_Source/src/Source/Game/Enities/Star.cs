@@ -3,7 +3,6 @@ using Box2D.XNA;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using TestApp.Classes.Game.Assets;
-using TestApp.Classes.Game.Powerups;
 using Core.Classes.Game;
 using Core.Classes.Render;
 

@@ -6,10 +6,6 @@ using Microsoft.Xna.Framework.Media;
 using OpenTK.Graphics.ES11;
 using Core.Classes.Render;
 using Core.Classes.Platform;
-using OpenTK.Input;
-using Core.Classes.Game.Languages;
-using Core.Classes.Str;
-using Core.Classes.Game.Assets;
 using Core.Classes.Render.Assets.Transitions;
 
 namespace Core.Classes.Game.Overlays

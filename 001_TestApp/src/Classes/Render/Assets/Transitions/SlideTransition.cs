@@ -12,7 +12,10 @@ namespace Core.Classes.Render.Assets.Transitions
 			Top,
 			Left,
 			Right,
-			Bottom
+			Bottom,
+			Up = Top, UP = Top, Top2Bottom = Top, // the names tell the edge the asset slides in from (Up, Down) or its motion (Top2Bottom, Bottom2Top)
+			Down = Bottom, DOWN = Bottom, Bottom2Top = Bottom,
+			LEFT = Left, RIGHT = Right, OUT = Right // OUT: the comic's skip button, at the right edge, slides in from and out to the right
 		}
 		public enum Easing {
 			In,

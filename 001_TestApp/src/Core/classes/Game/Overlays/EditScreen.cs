@@ -11,7 +11,6 @@ using Core.Classes.Render;
 using Box2D.XNA;
 using System.Xml.Linq;
 using Core.Classes.ZalviRelNetwork;
-using TestApp.Classes.Game.Screens;
 
 namespace Core.Classes.Game.Overlays
 {
@@ -208,7 +207,7 @@ namespace Core.Classes.Game.Overlays
             back_button.AddAssets(game_overlay.getBackButton());
             AddAsset(back_button);
 
-            guide_outlines.Add(AddAsset(new OutlineAsset()
+            guide_outlines.Add((OutlineAsset)AddAsset(new OutlineAsset()
             {
                 Rectangle = bound_rect,
                 padding = 0,
@@ -216,7 +215,7 @@ namespace Core.Classes.Game.Overlays
                 color = new Color(0, 0, 0, 59),
                 tag = "outlines"
             }));
-            guide_outlines.Add(AddAsset(new OutlineAsset()
+            guide_outlines.Add((OutlineAsset)AddAsset(new OutlineAsset()
             {
                 Rectangle = new Rectangle(GameRoot.width / 2, 1, 0, GameRoot.height),
                 padding = 0,

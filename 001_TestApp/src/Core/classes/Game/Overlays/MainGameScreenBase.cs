@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Core.Classes.Game.Enities;
-using Core.Classes.Game.Levels;
 using Core.Classes.Render.Assets;
 using System.Xml.Linq;
 using Microsoft.Xna.Framework;

@@ -1,6 +1,5 @@
 using Core.Classes.Game;
 using Core.Classes.Platform;
-using Core.Classes.Game.Utility;
 using Core.Classes.Render.Assets;
 using Core.Classes.Render.Assets.Transitions;
 using Microsoft.Xna.Framework;

@@ -27,7 +27,10 @@ namespace Core.Classes.Render.Assets
         {
             Left,
             Center,
-            Right
+            Right,
+            center = Center, CENTER = Center, TopCenter = Center, Top = Center, // Y is always the top edge: the Top* names align only X
+            left = Left, LEFT = Left,
+            RIGHT = Right, TopRight = Right
         }
         private RenderAlign _Align;
         public Overlay overlay;

@@ -119,7 +119,7 @@ namespace Core.Classes.Render.Assets
             assets.Add(asset);
         }
 
-        public Asset AddAssets(Asset[] asset_range)
+        public Asset AddAssets(params Asset[] asset_range)
         {
             foreach (Asset a in asset_range)
             {

@@ -2,7 +2,6 @@ using System;
 using Core.Classes.Game.Overlays;
 using Core.Classes.Render.Assets;
 using Microsoft.Xna.Framework;
-using Core.Classes.Game.Objects;
 
 namespace TestApp.Classes.Game.Assets
 {

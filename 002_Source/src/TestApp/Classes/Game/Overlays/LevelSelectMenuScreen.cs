@@ -414,12 +414,12 @@ namespace TestApp.Classes.Game.Overlays
                 return false;
             }
 
-            MainGameScreen.current_level = new_level;
+            WorldScreenBase.current_level = new_level;
 
             WorldScreenBase.editor = false;
             WorldScreenBase.edit_state = false;
 
-            if (MainGameScreen.current_level == 1 && pack == 1)
+            if (WorldScreenBase.current_level == 1 && pack == 1)
             {
                 setOverlay(typeof(ComicOverlay), true);
                 return true;

@@ -10,11 +10,11 @@ using Core.Classes.Render;
 using Core.Classes.Render.Assets;
 using Core.Classes.Render.Assets.Transitions;
 using Microsoft.Xna.Framework;
-using TestApp.Classes.Game.Overlays.Renderables;
 using TestApp.Classes.Languages;
 using Asset = Core.Classes.Render.Assets.Asset;
 using MathHelper = Microsoft.Xna.Framework.MathHelper;
 using Rectangle = Microsoft.Xna.Framework.Rectangle;
+using RenderAlign = Core.Classes.Render.Assets.Asset.RenderAlign;
 
 namespace TestApp.Classes.Game.Overlays{
 	public class NewPackScreen : LevelSelectMenuScreenBase {

@@ -9,6 +9,7 @@ using TestApp.Classes.Languages;
 using Microsoft.Xna.Framework;
 
 using TestApp;
+using RenderAlign = Core.Classes.Render.Assets.Asset.RenderAlign;
 
 namespace TestApp.Classes.Game.Overlays {
     class VotePopup : BasicPopup {

@@ -40,8 +40,8 @@ namespace Core.Classes.Render
 				FontAsset font_asset = new FontAsset(){
 					asset = MainGame.Font,
 					text = text,
-					start_transition = new Transitions.FadeTransition(){ duration = 100 },
-					end_transition = new Transitions.FadeTransition(){ duration = 100 },
+					start_transition = new Assets.Transitions.FadeTransition(){ duration = 100 },
+					end_transition = new Assets.Transitions.FadeTransition(){ duration = 100 },
 					
 				};
 				
@@ -52,8 +52,8 @@ namespace Core.Classes.Render
 					Scale = new Vector2(font_size.X + 8f, font_size.Y + 8f),
 					Position = new Vector2(-4f,-4f),
 					asset = "outline",
-					start_transition = new Transitions.FadeTransition(){ duration = 100 },
-					end_transition = new Transitions.FadeTransition(){ duration = 100 },
+					start_transition = new Assets.Transitions.FadeTransition(){ duration = 100 },
+					end_transition = new Assets.Transitions.FadeTransition(){ duration = 100 },
 					
 				};
 

@@ -5,7 +5,6 @@ using Core.Classes.Game.Overlays;
 using Core.Classes.Game.Enities;
 using Core.Classes.Render;
 using Core.Classes.Platform;
-using Core.Classes.Render.Animation;
 namespace TestApp.Classes.Game.Enities
 {
     public class Ground : Entity

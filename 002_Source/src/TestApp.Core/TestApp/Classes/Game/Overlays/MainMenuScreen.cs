@@ -8,7 +8,6 @@ using Core.Classes.Game;
 using Core.Classes.Game.Overlays;
 using TestApp.Classes.Languages;
 using TestApp.Classes.Game.Assets;
-using TestApp.Classes.Helpers;
 using Android.Content;
 
 namespace TestApp.Classes.Game.Overlays
@@ -29,7 +28,7 @@ namespace TestApp.Classes.Game.Overlays
 
             back_order = 1;
             
-            if (!GameRoot.fonts.ContainsKey("play_font")) GameRoot.fonts["play_font"] = new Render.Font("play_font");
+            if (!GameRoot.fonts.ContainsKey("play_font")) GameRoot.fonts["play_font"] = new Font("play_font");
 
             String font = "play_font";
             
@@ -215,7 +214,7 @@ namespace TestApp.Classes.Game.Overlays
                 Intent startMain = new Intent(Intent.ActionMain);
                 startMain.AddCategory(Intent.CategoryHome);
                 startMain.SetFlags(ActivityFlags.NewTask);
-                AndroidBase.AndroidWindow.context.StartActivity(startMain);
+                Core.Classes.Platform.AndroidBase.AndroidWindow.context.StartActivity(startMain);
             }
         }
     }

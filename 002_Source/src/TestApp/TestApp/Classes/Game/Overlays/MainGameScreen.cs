@@ -22,7 +22,6 @@ using System.Globalization;
 using Core.Classes.Render.Assets.Transitions;
 using Core.Classes.Platform.AndroidBase;
 using TestApp.Classes.Game.Enities.Custom;
-using Core.Classes.Game.Overlays.BasicPopup;
 using TestApp.Classes.Languages;
 using TestApp.Classes.Game.Enities.Joints;
 

@@ -11,7 +11,6 @@ using Core.Classes.Game.Overlays;
 using Core.Classes.ZalviRelNetwork;
 using Core.Classes.Platform;
 using Core.Classes.Render.Assets;
-using Core.Classes.Render.Primitives;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;

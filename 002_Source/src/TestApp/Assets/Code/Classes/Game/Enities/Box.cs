@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Core.Classes.Render;
 using Box2D.XNA;
 using Core.Classes.Game.Enities;
-using Core.Classes.Android;
 using Core.Classes.Render.Assets;
 using Core.Classes.Game;
 using Core.Classes.Platform;

@@ -1,0 +1,7 @@
+namespace Core.Classes.Render
+{
+	public class PackInfo
+	{
+		public bool compressed;
+	}
+}

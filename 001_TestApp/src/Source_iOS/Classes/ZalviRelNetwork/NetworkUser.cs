@@ -1,0 +1,7 @@
+namespace Core.Classes.ZalviRelNetwork
+{
+	public class NetworkUser
+	{
+		public int points;
+	}
+}
