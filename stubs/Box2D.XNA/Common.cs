@@ -1,5 +1,4 @@
 // Replaces Box2D.XNA: the small value types, enums and the contact listener interface of the physics engine.
-using System;
 using Microsoft.Xna.Framework;
 
 namespace Box2D.XNA

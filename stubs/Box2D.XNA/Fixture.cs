@@ -1,5 +1,4 @@
 // Replaces Box2D.XNA: fixtures, which attach a shape with its material and collision filter to a body.
-using System;
 using Microsoft.Xna.Framework;
 
 namespace Box2D.XNA
