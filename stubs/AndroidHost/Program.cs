@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using Android.Views;
 using Core.Classes.Game;
+using Core.Classes.Game.Enities;
 using Core.Classes.Game.Overlays;
 using Core.Classes.Platform;
 using Core.Classes.Render.Assets;
@@ -138,6 +139,9 @@ namespace AndroidHost
 		static void Screen()
 		{
 			Console.WriteLine("screen " + Display.ScreenWidth + "x" + Display.ScreenHeight + (GameRoot.loaded ? " loaded" : " loading") + (paused ? " paused" : ""));
+			Android.Media.MediaPlayer music = PlatformFunctions._androidPlayer;
+			if (music != null && music.Source != null)
+				Console.WriteLine("music " + System.IO.Path.GetFileName(music.Source) + (music.playing ? " playing" : " paused"));
 			if (MainGame.overlays == null)
 				return;
 			HashSet<Asset> shown = new HashSet<Asset>();
@@ -146,6 +150,9 @@ namespace AndroidHost
 				Console.WriteLine("overlay " + overlay.GetType().Name);
 				foreach (Asset asset in overlay.assets.Where(a => !a.grouped).ToList())
 					Show(asset, "  ", shown);
+				// The entities it shows (monsters, pieces, meat): centre in game coordinates, and the drag tint.
+				foreach (Entity entity in ((overlay as MainGameScreenBase)?.entities ?? new List<Entity>()).Where(e => e.asset != null && overlay.assets.Contains(e.asset)).ToList())
+					Console.WriteLine("  entity " + entity.GetType().Name + " " + Math.Round(entity.position.X) + "," + Math.Round(entity.position.Y) + (entity.color == new Microsoft.Xna.Framework.Color(0, 255, 0) ? " green" : entity.color == new Microsoft.Xna.Framework.Color(255, 0, 0) ? " red" : ""));
 			}
 		}
 

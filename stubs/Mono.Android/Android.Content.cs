@@ -1,5 +1,6 @@
 // Stand-in for Mono.Android's Android.Content, Android.Content.PM, Android.Content.Res and Android.Net.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Android.Content.Res;
 
@@ -13,6 +14,7 @@ namespace Android.Content
 
 		readonly AssetManager assets = new AssetManager();
 		readonly Android.Media.AudioManager audio_manager = new Android.Media.AudioManager();
+		readonly Dictionary<BroadcastReceiver, IntentFilter> receivers = new Dictionary<BroadcastReceiver, IntentFilter>();
 
 		public AssetManager Assets
 		{
@@ -33,6 +35,45 @@ namespace Android.Content
 		public void StartActivity(Intent intent)
 		{
 			Console.WriteLine("StartActivity: " + intent);
+		}
+
+		// The only device service the app starts is the store's in-app billing service.
+		public void StartService(Intent service)
+		{
+			Com.Android.Vending.Billing.MarketBillingService.Request(this, service);
+		}
+
+		public void RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
+		{
+			receivers[receiver] = filter;
+		}
+
+		public void UnregisterReceiver(BroadcastReceiver receiver)
+		{
+			receivers.Remove(receiver);
+		}
+
+		// Delivers a broadcast of the device to this app's receivers registered for its action.
+		internal void Broadcast(Intent intent)
+		{
+			foreach (KeyValuePair<BroadcastReceiver, IntentFilter> receiver in new List<KeyValuePair<BroadcastReceiver, IntentFilter>>(receivers))
+				if (receiver.Value.action == intent.Action)
+					receiver.Key.OnReceive(this, intent);
+		}
+	}
+
+	public abstract class BroadcastReceiver : Java.Lang.Object
+	{
+		public abstract void OnReceive(Context context, Intent intent);
+	}
+
+	public class IntentFilter : Java.Lang.Object
+	{
+		internal readonly string action;
+
+		public IntentFilter(string action)
+		{
+			this.action = action;
 		}
 	}
 
@@ -56,7 +97,8 @@ namespace Android.Content
 		const string ActionChooser = "android.intent.action.CHOOSER";
 
 		readonly string action;
-		string category, type, extra_text, title;
+		readonly Dictionary<string, string> extras = new Dictionary<string, string>();
+		string category, type, title;
 		Android.Net.Uri data;
 		ActivityFlags flags;
 		Intent inner;
@@ -70,6 +112,11 @@ namespace Android.Content
 		{
 			this.action = action;
 			data = uri;
+		}
+
+		public string Action
+		{
+			get { return action; }
 		}
 
 		public Intent AddCategory(string category)
@@ -98,9 +145,14 @@ namespace Android.Content
 
 		public Intent PutExtra(string name, string value)
 		{
-			if (name == ExtraText)
-				extra_text = value;
+			extras[name] = value;
 			return this;
+		}
+
+		public string GetStringExtra(string name)
+		{
+			string value;
+			return extras.TryGetValue(name, out value) ? value : null;
 		}
 
 		public static Intent CreateChooser(Intent target, string title)
@@ -113,7 +165,7 @@ namespace Android.Content
 			if (inner != null)
 				return "chooser \"" + title + "\" " + inner;
 			return action + (category != null ? " category=" + category : "") + (data != null ? " data=" + data : "")
-				+ (type != null ? " type=" + type : "") + (flags != 0 ? " flags=" + flags : "") + (extra_text != null ? " text=\"" + extra_text + "\"" : "");
+				+ (type != null ? " type=" + type : "") + (flags != 0 ? " flags=" + flags : "") + (extras.ContainsKey(ExtraText) ? " text=\"" + extras[ExtraText] + "\"" : "");
 		}
 	}
 }

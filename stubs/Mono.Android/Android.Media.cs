@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.Media: plays nothing, keeps volumes and ids.
+// Stand-in for Mono.Android's Android.Media: plays nothing, keeps sound ids.
 using Android.Content.Res;
 
 namespace Android.Media
@@ -24,11 +24,16 @@ namespace Android.Media
 		}
 	}
 
+	// Plays nothing: keeps what it would play and whether it plays (the host shows them).
 	public class MediaPlayer : Java.Lang.Object
 	{
 		Java.IO.FileDescriptor source;
-		float left_volume = 1, right_volume = 1;
-		bool playing;
+		internal bool playing;
+
+		internal string Source
+		{
+			get { return source?.path; }
+		}
 
 		public bool Looping { get; set; }
 
@@ -64,8 +69,6 @@ namespace Android.Media
 
 		public void SetVolume(float leftVolume, float rightVolume)
 		{
-			left_volume = leftVolume;
-			right_volume = rightVolume;
 		}
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.Runtime (JNI bridge): answers the ad helper's calls with a plain View.
+// Stand-in for Mono.Android's Android.Runtime (JNI bridge): answers the ad helper's (Mill's) calls with a plain banner View and prints each call.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -57,15 +57,42 @@ namespace Android.Runtime
 			return Handle(Get(klass) + "." + name + signature);
 		}
 
-		// Every object method of the ad helper answers a plain View in the first argument's context (the Activity).
+		// Says which ad helper method is called, e.g. "Mill.requestFreshAd".
+		static void Print(IntPtr method)
+		{
+			string name = ((string)Get(method)).Split('(')[0];
+			Console.WriteLine(name.Substring(name.LastIndexOf('/') + 1));
+		}
+
+		// Every object method of the ad helper (Init) answers a plain banner View in the first argument's context (the Activity).
 		public static IntPtr CallStaticObjectMethod(IntPtr klass, IntPtr method, params JValue[] args)
 		{
-			return Handle(new Android.Views.View(args.Length > 0 ? args[0].value as Android.Content.Context : null));
+			Print(method);
+			return Handle(new Banner(args.Length > 0 ? args[0].value as Android.Content.Context : null));
 		}
 
 		// The ad helper's void methods (requestFreshAd, fixView) load and place ads: there are none to show here.
 		public static void CallStaticVoidMethod(IntPtr klass, IntPtr method, params JValue[] args)
 		{
+			Print(method);
+		}
+
+		// The ad helper's banner view: says when the app puts it on the screen or takes it off.
+		class Banner : Android.Views.View
+		{
+			public Banner(Android.Content.Context context) : base(context)
+			{
+			}
+
+			internal override void OnAttachedToWindow()
+			{
+				Console.WriteLine("Mill banner added");
+			}
+
+			internal override void OnDetachedFromWindow()
+			{
+				Console.WriteLine("Mill banner removed");
+			}
 		}
 	}
 

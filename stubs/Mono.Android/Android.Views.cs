@@ -28,6 +28,14 @@ namespace Android.Views
 		{
 			return false;
 		}
+
+		internal virtual void OnAttachedToWindow()
+		{
+		}
+
+		internal virtual void OnDetachedFromWindow()
+		{
+		}
 	}
 
 	public abstract class ViewGroup : View
@@ -41,16 +49,19 @@ namespace Android.Views
 		public void AddView(View child)
 		{
 			children.Add(child);
+			child.OnAttachedToWindow();
 		}
 
 		public void AddView(View child, LayoutParams @params)
 		{
 			children.Add(child);
+			child.OnAttachedToWindow();
 		}
 
 		public void RemoveView(View view)
 		{
-			children.Remove(view);
+			if (children.Remove(view))
+				view.OnDetachedFromWindow();
 		}
 
 		public class LayoutParams : Java.Lang.Object

@@ -96,9 +96,16 @@ namespace ZalviRelServer
 					reply = new XElement("reply", new XAttribute("error", "BAD_REQUEST"));
 				}
 				byte[] bytes = Encoding.UTF8.GetBytes(reply.ToString(SaveOptions.DisableFormatting));
-				context.Response.ContentType = "text/xml; charset=utf-8";
-				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-				context.Response.Close();
+				try
+				{
+					context.Response.ContentType = "text/xml; charset=utf-8";
+					context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+					context.Response.Close();
+				}
+				catch (Exception)
+				{
+					// the client went away, or Stop closed the listener
+				}
 			}
 		}
 

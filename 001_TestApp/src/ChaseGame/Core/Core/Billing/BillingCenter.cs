@@ -4,14 +4,14 @@ using Core.Classes.Platform;
 namespace Core.Platform.AndroidBase.Billing
 {
 	// The game's client of the device's in-app billing service (Android Market billing): it sends the service a purchase
-	// request for the VIP upgrade and listens, between Register and Unregister, for the store's answer. Only the store's
-	// answer "purchased" unlocks the upgrade; nothing here unlocks it by itself.
+	// request for the VIP upgrade and listens, between Register and Unregister, for the store's answer (a broadcast). Only the
+	// store's answer "purchased" unlocks the upgrade; nothing here unlocks it by itself.
 	public class BillingCenter
 	{
 		public static BaseActivity Activity { get; set; }
 
+		readonly PurchaseReceiver receiver = new PurchaseReceiver();
 		bool started;
-		bool registered;
 
 		public void Init()
 		{
@@ -20,12 +20,12 @@ namespace Core.Platform.AndroidBase.Billing
 
 		public void Register()
 		{
-			registered = true;
+			Activity.RegisterReceiver(receiver, new IntentFilter("com.android.vending.billing.PURCHASE_STATE_CHANGED"));
 		}
 
 		public void Unregister()
 		{
-			registered = false;
+			Activity.UnregisterReceiver(receiver);
 		}
 
 		public void Destroy()
@@ -40,14 +40,17 @@ namespace Core.Platform.AndroidBase.Billing
 			Intent request = new Intent("com.android.vending.billing.MarketBillingService.BIND");
 			request.PutExtra("BILLING_REQUEST", "REQUEST_PURCHASE");
 			request.PutExtra("ITEM_ID", Config.ANDROID_VIP_UNLOCK_NAME);
-			Activity.StartActivity(request);
+			Activity.StartService(request);
 		}
 
-		// The store's answer to a purchase request (PURCHASE_STATE_CHANGED), heard only while registered.
-		public void PurchaseStateChanged(string item_id, bool purchased)
+		// The store's answer to a purchase request (PURCHASE_STATE_CHANGED).
+		class PurchaseReceiver : BroadcastReceiver
 		{
-			if (registered && purchased && item_id == Config.ANDROID_VIP_UNLOCK_NAME)
-				PlatformFunctions.HasVIPUpgrade = true;
+			public override void OnReceive(Context context, Intent intent)
+			{
+				if (intent.GetStringExtra("ITEM_ID") == Config.ANDROID_VIP_UNLOCK_NAME && intent.GetStringExtra("PURCHASE_STATE") == "purchased")
+					PlatformFunctions.HasVIPUpgrade = true;
+			}
 		}
 	}
 }

@@ -16,7 +16,7 @@ namespace Core.Classes.Platform
 		}
 		
 		public void Show () {
-			string shareBody = this.Title;
+			string shareBody = this.Message + " " + this.LinkUri;
 		    Intent sharingIntent = new Intent(Intent.ActionSend); 
 		    sharingIntent.SetType("text/plain");
 		    

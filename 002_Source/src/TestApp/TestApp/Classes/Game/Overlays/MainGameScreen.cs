@@ -237,6 +237,9 @@ namespace TestApp.Classes.Game.Overlays
             {
                 back = false;
 
+                if (closing)
+                    return;
+
                 if (success || fail)
                 {
                     MainGame.pause = false;
@@ -1469,7 +1472,7 @@ namespace TestApp.Classes.Game.Overlays
                 ((Box2D.XNA.Body)entity.body).Rotation = 0;
                 entity.color = Microsoft.Xna.Framework.Color.White;
 
-                if (sizes.ContainsKey(entity))
+                if (sizes.ContainsKey(entity) && !WorldScreenBase.editing)
                     entity.size = sizes[entity];
 
                 entity.move(entity.edit_position, false);
