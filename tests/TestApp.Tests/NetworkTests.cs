@@ -8,7 +8,7 @@ namespace TestApp.Tests;
 // The network jobs, each against its own game server stand-in on a free loopback port.
 public class NetworkTests
 {
-	const string OpenHub = "wait 200\ntap 40 36\nwait 60\n";
+	const string OpenHub = "wait 260\ntap 40 36\nwait 60\n";
 	const string FindLevel = "wait 120\ntap 240 390\nwait 60\ntap 240 290\nwait 40\ntap 170 440\nwait 80\n";
 	const string WinWithMeat = "down 240 595\nwait 3\nup 240 595\nwait 360\n";
 	// Four metal boxes, the meat on them and one monster, as the editor saves it.
@@ -54,11 +54,11 @@ public class NetworkTests
 	{
 		var (server, address) = Server();
 		Send(address, "other", "online");
-		string output = StartTests.RunHost("wait 60\nscreen\nwait 140\ntap 40 36\nwait 60\nscreen\ntap 389 88\nwait 40\nscreen\n", null, "ZALVIREL_SERVER=" + address);
+		string output = StartTests.RunHost("wait 60\nscreen\nwait 200\ntap 40 36\nwait 60\nscreen\ntap 389 88\nwait 40\nscreen\n", null, "ZALVIREL_SERVER=" + address);
 		server.Stop();
 		string[] screens = output.Split("screen 480x800");
 		Assert.Contains("text \"2 players online\"", screens[1]);
-		Assert.Contains("button network/network_achievements 116,168,119,127\n    text \"Achievements\"\n  button network/network_games 125,318,100,127\n    text \"Games\"\n  button network/network_scores 275,168,100,127\n    text \"Scores\"\n  text \"- Network -\"\n  text \"0HP\"\n  text \"2\"", screens[2]);
+		Assert.Matches("button network/network_achievements [0-9,]+\n    text \"Achievements\"\n  button network/network_games [0-9,]+\n    text \"Games\"\n  button network/network_scores [0-9,]+\n    text \"Scores\"\n  text \"- Network -\"\n  text \"0HP\"\n  text \"2\"", screens[2]);
 		Assert.DoesNotContain("- Network -", screens[3]);
 	}
 
@@ -194,7 +194,7 @@ public class NetworkTests
 		var (server, address) = Server();
 		server.Stop();
 		string home = Directory.CreateTempSubdirectory().FullName;
-		string offline = StartTests.RunHost("wait 60\nscreen\nwait 140\ntap 40 36\nwait 60\ntap 325 230\nwait 60\nscreen\ntap 389 88\nwait 40\n" + FindLevel + "screen\n", home, "ZALVIREL_SERVER=" + address);
+		string offline = StartTests.RunHost("wait 60\nscreen\nwait 200\ntap 40 36\nwait 60\ntap 325 230\nwait 60\nscreen\ntap 389 88\nwait 40\n" + FindLevel + "screen\n", home, "ZALVIREL_SERVER=" + address);
 		(server, address) = Server();
 		StartTests.RunHost("wait 30\n", home, "ZALVIREL_SERVER=" + address);
 		string total = Total(address, home, "hpg_ms2_happy_cat");

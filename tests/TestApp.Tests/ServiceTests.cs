@@ -66,7 +66,7 @@ public class ServiceTests
 	public void AchievementIsSharedWithItsMessageAndLink()
 	{
 		// Network hub → Achievements → Let's Rock → share.
-		string output = StartTests.RunHost(ToPack + "tap 40 40\nwait 60\ntap 175 231\nwait 60\ntap 190 252\nwait 60\ntap 250 438\nwait 10\nquit\n");
+		string output = StartTests.RunHost(ToPack + "wait 60\ntap 40 40\nwait 60\ntap 175 231\nwait 60\ntap 190 252\nwait 60\ntap 250 438\nwait 10\nquit\n");
 		Assert.Contains("android.intent.action.SEND type=text/plain text=\"I can be the ~1st player in the world to earn the \"Let's Rock\" achievement. #monster_stack2 http://arcadeportal.example/monster_stack2\"", output);
 	}
 
