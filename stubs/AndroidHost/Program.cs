@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Android.Views;
@@ -86,7 +87,11 @@ namespace AndroidHost
 						Resume();
 					break;
 				case "screen":
-					Screen();
+					Screen(Console.Out);
+					break;
+				case "until":
+				case "while":
+					Until(string.Join(" ", command.Skip(1)), command[0] == "until");
 					break;
 				case "quit":
 					return false;
@@ -136,28 +141,42 @@ namespace AndroidHost
 			activity.view.Resume();
 		}
 
-		static void Screen()
+		// Frames until the screen shows the text (or, for while, no longer shows it): what a server's reply brings, say.
+		// At most 900 frames, 30 s of real time.
+		static void Until(string text, bool shown)
 		{
-			Console.WriteLine("screen " + Display.ScreenWidth + "x" + Display.ScreenHeight + (GameRoot.loaded ? " loaded" : " loading") + (paused ? " paused" : ""));
+			for (int i = 0; i < 900; i++)
+			{
+				StringWriter screen = new StringWriter();
+				Screen(screen);
+				if (screen.ToString().Contains(text) == shown)
+					return;
+				Frames(1);
+			}
+		}
+
+		static void Screen(TextWriter output)
+		{
+			output.WriteLine("screen " + Display.ScreenWidth + "x" + Display.ScreenHeight + (GameRoot.loaded ? " loaded" : " loading") + (paused ? " paused" : ""));
 			Android.Media.MediaPlayer music = PlatformFunctions._androidPlayer;
 			if (music != null && music.Source != null)
-				Console.WriteLine("music " + System.IO.Path.GetFileName(music.Source) + (music.playing ? " playing" : " paused"));
+				output.WriteLine("music " + System.IO.Path.GetFileName(music.Source) + (music.playing ? " playing" : " paused"));
 			if (MainGame.overlays == null)
 				return;
 			HashSet<Asset> shown = new HashSet<Asset>();
 			foreach (Overlay overlay in MainGame.overlays.Where(o => o.active).ToList())
 			{
-				Console.WriteLine("overlay " + overlay.GetType().Name);
+				output.WriteLine("overlay " + overlay.GetType().Name);
 				foreach (Asset asset in overlay.assets.Where(a => !a.grouped).ToList())
-					Show(asset, "  ", shown);
+					Show(asset, "  ", shown, output);
 				// The entities it shows (monsters, pieces, meat): centre in game coordinates, and the drag tint.
 				foreach (Entity entity in ((overlay as MainGameScreenBase)?.entities ?? new List<Entity>()).Where(e => e.asset != null && overlay.assets.Contains(e.asset)).ToList())
-					Console.WriteLine("  entity " + entity.GetType().Name + " " + Math.Round(entity.position.X) + "," + Math.Round(entity.position.Y) + (entity.color == new Microsoft.Xna.Framework.Color(0, 255, 0) ? " green" : entity.color == new Microsoft.Xna.Framework.Color(255, 0, 0) ? " red" : ""));
+					output.WriteLine("  entity " + entity.GetType().Name + " " + Math.Round(entity.position.X) + "," + Math.Round(entity.position.Y) + (entity.color == new Microsoft.Xna.Framework.Color(0, 255, 0) ? " green" : entity.color == new Microsoft.Xna.Framework.Color(255, 0, 0) ? " red" : ""));
 			}
 		}
 
 		// A button names its texture (for a group: its top image) and rectangle, then the texts on it.
-		static void Show(Asset asset, string indent, HashSet<Asset> shown)
+		static void Show(Asset asset, string indent, HashSet<Asset> shown, TextWriter output)
 		{
 			if (!shown.Add(asset))
 				return;
@@ -165,16 +184,16 @@ namespace AndroidHost
 			{
 				Microsoft.Xna.Framework.Rectangle r = asset.Rectangle;
 				string texture = asset.asset ?? (asset as AssetGroup)?.assets.LastOrDefault(a => !(a is FontAsset) && a.asset != null)?.asset;
-				Console.WriteLine(indent + "button " + texture + " " + r.X + "," + r.Y + "," + r.Width + "," + r.Height);
+				output.WriteLine(indent + "button " + texture + " " + r.X + "," + r.Y + "," + r.Width + "," + r.Height);
 				indent += "  ";
 				if (asset is ButtonItemAsset && (asset as ButtonItemAsset).text != null)
-					Console.WriteLine(indent + "text \"" + (asset as ButtonItemAsset).text + "\"");
+					output.WriteLine(indent + "text \"" + (asset as ButtonItemAsset).text + "\"");
 			}
 			if (asset is FontAsset)
-				Console.WriteLine(indent + "text \"" + (asset as FontAsset).text + "\"");
+				output.WriteLine(indent + "text \"" + (asset as FontAsset).text + "\"");
 			if (asset is AssetGroup)
 				foreach (Asset child in (asset as AssetGroup).assets.ToList())
-					Show(child, indent, shown);
+					Show(child, indent, shown, output);
 		}
 	}
 }

@@ -98,6 +98,8 @@ namespace ZalviRelServer
 				byte[] bytes = Encoding.UTF8.GetBytes(reply.ToString(SaveOptions.DisableFormatting));
 				try
 				{
+					// No keep-alive: HttpListener drops a connection left idle for 15 s, and a client reusing it then would fail.
+					context.Response.KeepAlive = false;
 					context.Response.ContentType = "text/xml; charset=utf-8";
 					context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 					context.Response.Close();

@@ -9,7 +9,9 @@ namespace TestApp.Tests;
 public class NetworkTests
 {
 	const string OpenHub = "wait 260\ntap 40 36\nwait 60\n";
-	const string FindLevel = "wait 120\ntap 240 390\nwait 60\ntap 240 290\nwait 40\ntap 170 440\nwait 80\n";
+	// Pack screen → Network → Yes: the server's next level, then (once it shows) its transitions.
+	const string AskForLevel = "wait 120\ntap 240 390\nwait 60\ntap 240 290\nwait 40\ntap 170 440\n";
+	const string FindLevel = AskForLevel + "until overlay MainGameScreen\nwait 60\n";
 	const string WinWithMeat = "down 240 595\nwait 3\nup 240 595\nwait 360\n";
 	// Four metal boxes, the meat on them and one monster, as the editor saves it.
 	const string Level = "<level clicks=\"2\">"
@@ -41,6 +43,19 @@ public class NetworkTests
 	{
 		string user = XElement.Parse(Storage(home, "network.storage")).Elements().Single(i => (string)i.Attribute("key") == "user_id").Value;
 		return (string)Send(server, user, "achievements").Elements().Single(a => (string)a.Attribute("id") == achievement).Attribute("total");
+	}
+
+	// Whether the server counts the player's unlock of the achievement (no answer yet: not).
+	static bool Sent(string server, string home, string achievement)
+	{
+		try
+		{
+			return Total(server, home, achievement) == "1";
+		}
+		catch (Exception)
+		{
+			return false;
+		}
 	}
 
 	static (ZalviRelServer.Server server, string address) Server()
@@ -80,7 +95,7 @@ public class NetworkTests
 	{
 		var (server, address) = Server();
 		string home = Directory.CreateTempSubdirectory().FullName;
-		string output = StartTests.RunHost(OpenHub + "tap 325 230\nwait 60\nscreen\ntap 320 410\nwait 40\nscreen\n", home, "ZALVIREL_SERVER=" + address);
+		string output = StartTests.RunHost(StartTests.Host, OpenHub + "tap 325 230\nwait 60\nscreen\ntap 320 410\nwait 40\nscreen\n", () => Sent(address, home, "hpg_ms2_happy_cat"), home, "ZALVIREL_SERVER=" + address);
 		string total = Total(address, home, "hpg_ms2_happy_cat");
 		server.Stop();
 		string[] screens = output.Split("screen 480x800");
@@ -127,7 +142,7 @@ public class NetworkTests
 			+ "tap 50 730\nwait 20\ntap 287 322\nwait 20\n" + string.Format(drag, 240, 560)
 			+ "tap 50 730\nwait 20\ntap 87 82\nwait 20\n" + string.Format(drag, 240, 250)
 			+ "tap 210 730\nwait 60\n" + WinWithMeat + "tap 443 210\nwait 40\ntap 240 570\nwait 40\n"
-			+ "tap 290 730\nwait 40\ntap 310 385\nwait 40\ntap 170 412\nwait 40\nscreen\n";
+			+ "tap 290 730\nwait 40\ntap 310 385\nwait 40\ntap 170 412\nuntil - Level Published -\nscreen\n";
 		string home_a = Directory.CreateTempSubdirectory().FullName;
 		string published = StartTests.RunHost(publish, home_a, "ZALVIREL_SERVER=" + address);
 		string home_b = Directory.CreateTempSubdirectory().FullName;
@@ -150,7 +165,7 @@ public class NetworkTests
 		var (server, address) = Server();
 		Send(address, "author", "level", Level);
 		string home = Directory.CreateTempSubdirectory().FullName;
-		string output = StartTests.RunHost(FindLevel + WinWithMeat + "screen\ntap " + x + " " + y + "\nwait 60\nscreen\n", home, "ZALVIREL_SERVER=" + address);
+		string output = StartTests.RunHost(FindLevel + WinWithMeat + "screen\ntap " + x + " " + y + "\nuntil text \"+ 2\"\nwait 30\nscreen\n", home, "ZALVIREL_SERVER=" + address);
 		server.Stop();
 		string[] screens = output.Split("screen 480x800");
 		Assert.Contains("button network/icon_like 123,540,64,64\n  button network/icon_dislike 293,576,64,64", screens[1]);
@@ -164,7 +179,7 @@ public class NetworkTests
 	{
 		var (server, address) = Server();
 		Send(address, "author", "level", Level);
-		string output = StartTests.RunHost(FindLevel + "tap 445 35\nwait 40\nscreen\ntap 240 450\nwait 40\nscreen\ntap 170 440\nwait 60\nscreen\n", null, "ZALVIREL_SERVER=" + address);
+		string output = StartTests.RunHost(FindLevel + "tap 445 35\nwait 40\nscreen\ntap 240 450\nwait 40\nscreen\ntap 170 440\nwhile network/report\nscreen\n", null, "ZALVIREL_SERVER=" + address);
 		server.Stop();
 		string[] screens = output.Split("screen 480x800");
 		Assert.Contains("button network/report 190,400,100,100", screens[1]);
@@ -194,7 +209,7 @@ public class NetworkTests
 		var (server, address) = Server();
 		server.Stop();
 		string home = Directory.CreateTempSubdirectory().FullName;
-		string offline = StartTests.RunHost("wait 60\nscreen\nwait 200\ntap 40 36\nwait 60\ntap 325 230\nwait 60\nscreen\ntap 389 88\nwait 40\n" + FindLevel + "screen\n", home, "ZALVIREL_SERVER=" + address);
+		string offline = StartTests.RunHost("wait 60\nscreen\nwait 200\ntap 40 36\nwait 60\ntap 325 230\nwait 60\nscreen\ntap 389 88\nwait 40\n" + AskForLevel + "until Can't connect\nscreen\n", home, "ZALVIREL_SERVER=" + address);
 		(server, address) = Server();
 		StartTests.RunHost("wait 30\n", home, "ZALVIREL_SERVER=" + address);
 		string total = Total(address, home, "hpg_ms2_happy_cat");

@@ -69,15 +69,17 @@ public class PlayTests
 	}
 
 	// Level 3 again (done before): the box dropped on the meat eats it (stars 1, Full Cycle); Next loads level 4.
+	// The 25 meats of pack 13 (HALLOWEEN) earn Halloween on the win.
 	[Fact]
 	public void ReplayingWithTheMeatWritesOneStarAndNextLoadsLevelFour()
 	{
 		string[] screens = Play("tap 240 212\nwait 30\ntap 215 300\nwait 2\ntap 360 300\nwait 300\nscreen\ntap 240 600\nwait 60\nscreen\n",
-			out string home, "stars1.1=1", "stars2.1=1", "stars3.1=0");
+			out string home, new[] { "stars1.1=1", "stars2.1=1", "stars3.1=0" }.Concat(Enumerable.Range(1, 25).Select(i => "stars" + i + ".13=1")).ToArray());
 		Assert.Contains("button ui/button_next_level", screens[1]);
 		Assert.DoesNotContain("entity MeatEntity", screens[1]);
 		Assert.Equal("1", Stored(home, "file.storage", "stars3.1"));
 		Assert.NotNull(Stored(home, "network.storage", "achievement_hpg_ms2_full_cycle"));
+		Assert.NotNull(Stored(home, "network.storage", "achievement_hpg_ms2_halloween"));
 		Assert.Null(Stored(home, "network.storage", "achievement_hpg_ms2_monster_stack"));
 		Assert.Contains("  entity MetalBox 240,635\n  entity MeatEntity 280,570\n", screens[2]);
 		Assert.DoesNotContain("button ui/button_next_level", screens[2]);

@@ -834,7 +834,7 @@ namespace TestApp.Classes.Game.Overlays
                         if (current_pack == 2 && levels_three_stars >= 25)
                             MainGame.network.unlockAchievement("hpg_ms2_tired_of_hunger");
 
-                        if (current_pack == 12 && levels_three_stars >= 25)
+                        if (current_pack == 13 && levels_three_stars >= 25)
                             MainGame.network.unlockAchievement("hpg_ms2_halloween");
 
                         if (levels_completed >= 10)
