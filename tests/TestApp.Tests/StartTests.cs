@@ -48,7 +48,7 @@ public class StartTests
 	// An atlas page that does not decode (only in a scratch copy of the app; the host needs none of MonoGame's native
 	// runtimes): the user is told, and the error report reaches the game server, sent while the app stays open.
 	[Fact]
-	public void BrokenAtlasPageIsReportedToTheServer()
+	public async Task BrokenAtlasPageIsReportedToTheServer()
 	{
 		string app = Directory.CreateTempSubdirectory().FullName;
 		foreach (string file in Directory.GetFiles(Host, "*", SearchOption.AllDirectories).Select(f => Path.GetRelativePath(Host, f)).Where(f => !f.StartsWith("runtimes")))
@@ -67,6 +67,6 @@ public class StartTests
 		string user = System.Xml.Linq.XElement.Load(Path.Combine(home, "network.storage")).Elements().Single(i => (string)i.Attribute("key") == "user_id").Value;
 		Assert.Contains("Error Loading Texture. Please re-install the game.", output);
 		Assert.Contains("overlay MainMenuScreen", output);
-		Assert.Equal("Error report from " + user + ": Texture Loading: hpstuffed1.png", report.Result);
+		Assert.Equal("Error report from " + user + ": Texture Loading: hpstuffed1.png", await report);
 	}
 }
