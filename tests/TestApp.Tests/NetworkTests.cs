@@ -39,10 +39,15 @@ public class NetworkTests
 		return File.ReadAllText(Path.Combine(home, file));
 	}
 
+	// The player id the game keeps in HOME.
+	public static string User(string home)
+	{
+		return XElement.Parse(Storage(home, "network.storage")).Elements().Single(i => (string)i.Attribute("key") == "user_id").Value;
+	}
+
 	static string Total(string server, string home, string achievement)
 	{
-		string user = XElement.Parse(Storage(home, "network.storage")).Elements().Single(i => (string)i.Attribute("key") == "user_id").Value;
-		return (string)Send(server, user, "achievements").Elements().Single(a => (string)a.Attribute("id") == achievement).Attribute("total");
+		return (string)Send(server, User(home), "achievements").Elements().Single(a => (string)a.Attribute("id") == achievement).Attribute("total");
 	}
 
 	// Whether the server counts the player's unlock of the achievement (no answer yet: not).

@@ -64,9 +64,8 @@ public class StartTests
 		string output = RunHost(app, "wait 90\nscreen\n", () => report.IsCompleted, home, "ZALVIREL_SERVER=" + address);
 		server.Kill();
 		Directory.Delete(app, true);
-		string user = System.Xml.Linq.XElement.Load(Path.Combine(home, "network.storage")).Elements().Single(i => (string)i.Attribute("key") == "user_id").Value;
 		Assert.Contains("Error Loading Texture. Please re-install the game.", output);
 		Assert.Contains("overlay MainMenuScreen", output);
-		Assert.Equal("Error report from " + user + ": Texture Loading: hpstuffed1.png", await report);
+		Assert.Equal("Error report from " + NetworkTests.User(home) + ": Texture Loading: hpstuffed1.png", await report);
 	}
 }
