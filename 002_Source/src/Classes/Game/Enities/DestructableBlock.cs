@@ -12,7 +12,7 @@ namespace TestApp.Classes.Game.Enities
         {
             texture_name = "grass3";
             texture = GameRoot.textures[texture_name];
-            destructable = false;
+            destructable = true;
         }
         public override void setBodyType(bool allow_dynamic)
         {

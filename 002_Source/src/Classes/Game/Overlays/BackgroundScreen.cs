@@ -125,6 +125,7 @@ namespace TestApp.Classes.Game.Overlays
                 {
                     circle.position.Y += GameRoot.height + circle.size*256;
                     circle.size = (float) GameBase.rand.NextDouble()*0.25f + 0.25f;
+                    circle.render_object.Scale = new Vector2(circle.size, circle.size);
                     circle.position.X = GameBase.rand.Next((int) (-circle.size*256), GameRoot.width);
                     circle.speed = (float) GameBase.rand.NextDouble()/4.0f + 0.1f;
                 }

@@ -60,7 +60,7 @@ namespace TestApp.Classes.Game.Enities.Custom {
       
         public virtual Shape getShape() {
             PolygonShape groundPolygon = new PolygonShape();
-            groundPolygon.SetAsBox(texture.Width / MainGame.pixel_in_meter * size.X / 2, texture.Width / MainGame.pixel_in_meter * size.Y / 2);
+            groundPolygon.SetAsBox(texture.Width / MainGame.pixel_in_meter * size.X / 2, texture.Height / MainGame.pixel_in_meter * size.Y / 2);
             return groundPolygon;
         }
 

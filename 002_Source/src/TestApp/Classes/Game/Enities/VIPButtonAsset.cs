@@ -24,7 +24,7 @@ namespace TestApp {
         public override void update()
         {
             scale_degree += 0.02f;
-            if (scale_degree >= 360) scale_degree = 0;
+            if (scale_degree >= MathHelper.TwoPi) scale_degree = 0;
             VIPInside.Scale = new Vector2(0.5f + (float)Math.Sin(scale_degree) * 0.06f, 0.5f + (float)Math.Sin(scale_degree) * 0.06f);
             base.update();
         }

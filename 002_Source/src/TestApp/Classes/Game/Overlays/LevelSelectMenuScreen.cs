@@ -505,7 +505,7 @@ namespace TestApp.Classes.Game.Overlays
                     pack_monsters[i].Position = new Vector2(pack_buttons[i].Position.X, (pack_position + 1 == i ? (float)Math.Sin(monster_jump) * 5f : 0f) + GameRoot.height / 2 - 198f + 50f - 90f);
                 }
 
-                if (monster_jump >= 360)
+                if (monster_jump >= MathHelper.TwoPi)
                 {
                     monster_jump = 0;
                 }

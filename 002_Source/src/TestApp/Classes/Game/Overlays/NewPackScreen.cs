@@ -539,7 +539,7 @@ AddAsset(new AssetGroupButton{
 			
 			if(current_monster != null){
 				monster_jump += 0.1f;
-				if(monster_jump >= 360f){
+				if(monster_jump >= MathHelper.TwoPi){
 					monster_jump = 0f;
 				}
 				current_monster.Position = new Vector2(current_monster.Position.X, (float)(Math.Sin(monster_jump) * 5));

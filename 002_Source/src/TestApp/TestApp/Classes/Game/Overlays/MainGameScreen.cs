@@ -1448,6 +1448,7 @@ namespace TestApp.Classes.Game.Overlays
             monster_rand = new Random(WorldScreenBase.current_level + LevelSelectMenuScreenBase.pack * 1000);
 
             meat_consumed = false;
+            level_stars = 0;
 
             MainGame.pause = false;
 
