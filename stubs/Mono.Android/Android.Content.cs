@@ -237,6 +237,10 @@ namespace Android.Content.Res
 		{
 			get { return length; }
 		}
+
+		public void Close()
+		{
+		}
 	}
 }
 

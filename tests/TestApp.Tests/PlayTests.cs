@@ -68,6 +68,14 @@ public class PlayTests
 		Assert.Single(Regex.Matches(screens[4], "button level_pick_done 208,180,64,64"));
 	}
 
+	// A win brings Bullet Time, then Monster Stack: the first banner, tapped, opens its own achievement.
+	[Fact]
+	public void TappingTheBannerOpensItsAchievement()
+	{
+		string[] screens = Play("tap 240 212\nwait 30\ntap 360 300\nwait 2\ntap 100 300\nuntil Bullet Time +15HP\nuntil top_notification 90,4,\ntap 240 30\nwait 60\nscreen\n", out _, "stars1.1=1", "stars2.1=1");
+		Assert.Contains("  text \"- Achievements -\"\n  text \"Bullet Time\"\n", screens[1]);
+	}
+
 	// Level 3 again (done before): the box dropped on the meat eats it (stars 1, Full Cycle); Next loads level 4.
 	// The 25 meats of pack 13 (HALLOWEEN) earn Halloween on the win.
 	[Fact]

@@ -163,15 +163,15 @@ namespace Core.Classes.ZalviRelNetwork.Overlays {
 		}
 		public void unlockAchievement(string achievement_id) {
 			if (!Network.storage.ContainsKey("achievement_" + achievement_id) && GameBase.achievements.ContainsKey(achievement_id)) {
-				current_achievement = GameBase.achievements[achievement_id];
-				current_achievement.earned = DateTime.Now;
-				current_achievement.total++;
-				current_achievement.num = current_achievement.total;
-				network.user.points += current_achievement.points;
-				Network.storage.set("achievement_" + achievement_id, current_achievement.earned.Value.ToString("MM/dd/yyyy",CultureInfo.InvariantCulture));
-				Network.storage.set("achievement_num_" + achievement_id, current_achievement.num.ToString(CultureInfo.InvariantCulture));
+				NetworkAchievement achievement = GameBase.achievements[achievement_id];
+				achievement.earned = DateTime.Now;
+				achievement.total++;
+				achievement.num = achievement.total;
+				network.user.points += achievement.points;
+				Network.storage.set("achievement_" + achievement_id, achievement.earned.Value.ToString("MM/dd/yyyy",CultureInfo.InvariantCulture));
+				Network.storage.set("achievement_num_" + achievement_id, achievement.num.ToString(CultureInfo.InvariantCulture));
 				network.unlock(achievement_id);
-				achievement_queue.Add(current_achievement);
+				achievement_queue.Add(achievement);
 				if (message_asset == null) {
 					ShowNextAchievement();
 				}
@@ -179,6 +179,7 @@ namespace Core.Classes.ZalviRelNetwork.Overlays {
 		}
 		private void ShowNextAchievement() {
 			if (achievement_queue.Count>0) {
+				current_achievement = achievement_queue[0];
 				showMessage(achievement_queue[0].name + " +" + achievement_queue[0].points + "HP", "achievements/" + achievement_queue[0].id, "Achievement Unlocked");
 				achievement_queue.RemoveAt(0);
 			}
@@ -666,7 +667,7 @@ namespace Core.Classes.ZalviRelNetwork.Overlays {
 
 		private void ShareAchievement() {
 			ShareLinkTask task = new ShareLinkTask();
-			task.Title = long_game_name + (Config.NOADS ? "- Mobile phone game" : " - FREE Mobile phone game");
+			task.Title = long_game_name + (Config.NOADS ? " - Mobile phone game" : " - FREE Mobile phone game");
 			task.LinkUri = new Uri("http://arcadeportal.example/" + game_name, UriKind.Absolute);
 			string Message = "";
 			int num = current_achievement.num;

@@ -34,6 +34,7 @@ namespace Core.Classes.Platform {
 		}
 
 		public static MediaPlayer _androidPlayer = null;
+		static readonly object music_lock = new object();
 		public static void PlayMusic (string path, float volume_multiplier, bool repeating) {
 
 			ThreadPool.QueueUserWorkItem (delegate {
@@ -43,32 +44,35 @@ namespace Core.Classes.Platform {
 
 				if(!GameBase.can_play_music) return;
 
-				float vol = 1;
+				lock (music_lock) {
+					float vol = 1;
 				
-				if(_androidPlayer != null) {
-					while(vol > 0) {
-						vol-=0.01f;
-						_androidPlayer.SetVolume(vol * GameBase.volume_multiplier,vol * GameBase.volume_multiplier);
-						Thread.Sleep(10);
+					if(_androidPlayer != null) {
+						while(vol > 0) {
+							vol-=0.01f;
+							_androidPlayer.SetVolume(vol * GameBase.volume_multiplier,vol * GameBase.volume_multiplier);
+							Thread.Sleep(10);
+						}
+						_androidPlayer.Stop();
+					} else {
+						_androidPlayer = new MediaPlayer();
+						_androidPlayer.Reset();
 					}
-					_androidPlayer.Stop();
-				} else {
-					_androidPlayer = new MediaPlayer();
-					_androidPlayer.Reset();
-				}
-				AssetFileDescriptor afd = AndroidWindow.context.Assets.OpenFd ("Audio/Music/" + path + ".mp3");
-				if (afd != null) {
-					_androidPlayer.Reset ();
-					_androidPlayer.SetDataSource (afd.FileDescriptor, afd.StartOffset, afd.Length);
-					_androidPlayer.Prepare ();
-					_androidPlayer.SetVolume (vol * GameBase.volume_multiplier, vol * GameBase.volume_multiplier);
-					_androidPlayer.Looping = true;
-					_androidPlayer.Start ();
-				
-					while (vol < 1) {
-						vol += 0.01f;
+					AssetFileDescriptor afd = AndroidWindow.context.Assets.OpenFd ("Audio/Music/" + path + ".mp3");
+					if (afd != null) {
+						_androidPlayer.Reset ();
+						_androidPlayer.SetDataSource (afd.FileDescriptor, afd.StartOffset, afd.Length);
+						_androidPlayer.Prepare ();
+						afd.Close ();
 						_androidPlayer.SetVolume (vol * GameBase.volume_multiplier, vol * GameBase.volume_multiplier);
-						Thread.Sleep (10);
+						_androidPlayer.Looping = repeating;
+						_androidPlayer.Start ();
+				
+						while (vol < 1) {
+							vol += 0.01f;
+							_androidPlayer.SetVolume (vol * GameBase.volume_multiplier, vol * GameBase.volume_multiplier);
+							Thread.Sleep (10);
+						}
 					}
 				}
 			});
@@ -87,12 +91,13 @@ namespace Core.Classes.Platform {
 		static Dictionary<string, int> loaded_sound = new Dictionary<string, int>();	
 		public static void PlaySound (string path,float volume_multiplier) {
 			LoadSound(path);
+			int sound_id = loaded_sound[path];
 			ThreadPool.QueueUserWorkItem (delegate {
 				AudioManager audio_manager = (AudioManager)AndroidWindow.context.GetSystemService(Context.AudioService);
 				float stream_volume = audio_manager.GetStreamVolume(Stream.Music);
 				float max_volume = audio_manager.GetStreamMaxVolume(Stream.Music);
 				float fx_vol = stream_volume / max_volume * volume_multiplier;
-				soundpool.Play(loaded_sound[path],fx_vol,fx_vol,1,0,1f);
+				soundpool.Play(sound_id,fx_vol,fx_vol,1,0,1f);
 			});
 		}
 		
@@ -100,6 +105,7 @@ namespace Core.Classes.Platform {
 			if(!loaded_sound.ContainsKey(path)) {
 				AssetFileDescriptor afd = AndroidWindow.context.Assets.OpenFd ("Audio/Sounds/" + path + ".wav");
 				loaded_sound[path] = soundpool.Load(afd,1);
+				afd.Close();
 			}
 		}
 #endregion Audio
@@ -145,7 +151,7 @@ namespace Core.Classes.Platform {
 			Android.Graphics.BitmapFactory.Options options = new BitmapFactory.Options ();
 			BitmapData data = new BitmapData();
 			try{
-				System.IO.Stream stream = AndroidWindow.context.Assets.Open (name);
+				using System.IO.Stream stream = AndroidWindow.context.Assets.Open (name);
 				Bitmap bitmap = BitmapFactory.DecodeStream (stream, null, options);
 				int bitmapWidth = bitmap.Width, bitmapHeight = bitmap.Height;
 
