@@ -32,6 +32,11 @@ namespace Box2D.XNA
 			return _fixtureB;
 		}
 
+		public void GetManifold(out Manifold manifold)
+		{
+			manifold = _manifold;
+		}
+
 		public bool IsTouching()
 		{
 			return _touching;

@@ -115,18 +115,20 @@ public class EditorTests
 		Assert.Contains("<item key=\"achievement_hpg_ms2_testing_level\">", Storage(home, "network.storage"));
 	}
 
+	// A level not yet beaten: Save offers Save and Publish; Publish asks for the beaten level, Save overwrites the slot.
 	[Fact]
-	public void SaveAsksForTheBeatenLevelThenOverwritesTheSlot()
+	public void PublishAsksForTheBeatenLevelSaveOverwritesTheSlot()
 	{
 		string home = Home(Level);
-		string output = StartTests.RunHost(OpenEditor + LoadFirst + "tap 240 300\nwait 2\ntap 290 730\nwait 10\nscreen\n"
-			+ PlayAndWin + "tap 290 730\nwait 30\ntap 170 385\nwait 30\ntap 110 290\nwait 10\ntap 239 519\nwait 30\nscreen\ntap 170 385\nwait 30\nscreen\nquit\n", home, Offline);
+		string output = StartTests.RunHost(OpenEditor + LoadFirst + "tap 240 300\nwait 2\ntap 290 730\nwait 30\nscreen\ntap 310 385\nwait 30\nscreen\n"
+			+ "tap 290 730\nwait 30\ntap 170 385\nwait 30\ntap 110 290\nwait 10\ntap 239 519\nwait 30\nscreen\ntap 170 385\nwait 30\nscreen\nquit\n", home, Offline);
 		string[] screens = output.Split("screen 480x800");
-		Assert.Contains("  text \"Complete your level before publishing.\"\n", screens[1]);
-		Assert.DoesNotContain("overlay BooleanPopup", screens[1]);
-		Assert.Contains("overlay BooleanPopup\n  button network/close 359,231,40,40\n  text \"\"\n  button ui/yes", screens[2]);
-		Assert.Contains("  text \"- Overwrite Level -\"", screens[2]);
-		Assert.Contains("  text \"- Level Saved -\"", screens[3]);
+		Assert.Contains("  button editor/icon_publish 280,344,60,81\n    text \"Publish\"\n  text \"- Save Level -\"\n", screens[1]);
+		Assert.Contains("  text \"Complete your level before publishing.\"\n", screens[2]);
+		Assert.DoesNotContain("overlay BooleanPopup", screens[2]);
+		Assert.Contains("overlay BooleanPopup\n  button network/close 359,231,40,40\n  text \"\"\n  button ui/yes", screens[3]);
+		Assert.Contains("  text \"- Overwrite Level -\"", screens[3]);
+		Assert.Contains("  text \"- Level Saved -\"", screens[4]);
 		string storage = Storage(home, "levels.storage");
 		Assert.Contains("<item key=\"total_levels\">1</item>", storage);
 		Assert.Contains("type=\"TestApp.Classes.Game.Enities.Box\" x=\"240\" y=\"250\"", storage);

@@ -43,7 +43,7 @@ namespace Core.Classes.Render.Assets
 
             ro = new GameRenderObject() { texture = GameRoot.textures["outline"], Scale = new Vector2(rect.Width + (size * 2), size) };
             ro.Color = color;
-            ro.Position = new Vector2(rect.X - size, rect.Y + rect.Height + size);
+            ro.Position = new Vector2(rect.X - size, rect.Y + rect.Height);
             render_objects.Add(ro);
 
             foreach (GameRenderObject renderObject in render_objects)

@@ -34,10 +34,11 @@ namespace Core.Classes.Render.Assets {
 			if (callback != null)
 				callback ();
 		}
-		public Transition Clone () {
+		public virtual Transition Clone () {
 			Transition result = (Transition)System.Activator.CreateInstance (this.GetType ());
 			result.pause = pause;
 			result.duration = duration;
+			result.reverse = reverse;
 			return result;
 		}
 	}

@@ -260,7 +260,7 @@ namespace Core.Classes.ZalviRelNetwork
 		
 			for(int i=0;i<count;i++)
 			{
-				int val = int.Parse(stats.Elements(prefix+"stat").ElementAt(i).Attribute("count").Value,CultureInfo.InvariantCulture);
+				int val = prefix == "medal_" ? 0 : int.Parse(stats.Elements(prefix+"stat").ElementAt(i).Attribute("count").Value,CultureInfo.InvariantCulture);
 			
 				if(prefix == "medal_")
 				{

@@ -81,7 +81,7 @@ namespace Core.Classes.Game.Overlays
 					Position = new Vector2 (popup_width / 2, 430),
 					Align = Asset.RenderAlign.Center, 
 					Scale = new Vector2 (0.65f, 0.65f), 
-					click_callback=  ()=>{	LoadCallback (current_level); },
+					click_callback=  ()=>{	if (current_level > 0) LoadCallback (current_level); },
 					index=1,
 					tooltip_text=TestApp.Classes.Languages.Strings.Current.LoadLevel
 				});

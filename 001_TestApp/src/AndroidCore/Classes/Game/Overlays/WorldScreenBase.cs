@@ -46,6 +46,7 @@ namespace Core.Classes.Game.Overlays
 
 				Entity e = (Entity)contact.GetFixtureA ().GetBody ().GetUserData ();
 				Entity c = (Entity)contact.GetFixtureB ().GetBody ().GetUserData ();
+				contact.GetManifold (out manifold);
 
 				e.initCollision (c, manifold._points [0].NormalImpulse, true);
 				c.initCollision (e, manifold._points [0].NormalImpulse, false);

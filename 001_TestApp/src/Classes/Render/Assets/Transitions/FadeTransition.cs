@@ -20,6 +20,13 @@ namespace Core.Classes.Render.Assets.Transitions
 			base.Begin ();
 		}
 
+		public override Transition Clone ()
+		{
+			FadeTransition result = (FadeTransition)base.Clone ();
+			result.type = type;
+			return result;
+		}
+
 		public override void Update (TimeSpan time)
 		{
 			base.Update (time);

@@ -36,6 +36,14 @@ namespace Core.Classes.Render.Assets.Transitions
 			base.Begin ();
 		}
 
+		public override Transition Clone ()
+		{
+			SlideTransition result = (SlideTransition)base.Clone ();
+			result.direction = direction;
+			result.easing = easing;
+			return result;
+		}
+
 		public override void Update (TimeSpan time)
 		{
 			base.Update (time);
@@ -55,7 +63,7 @@ namespace Core.Classes.Render.Assets.Transitions
 					}
 					switch (direction) {
 					case Direction.Left:
-						position = new Microsoft.Xna.Framework.Vector2 (-size, destination.Value.Y);
+						position = new Microsoft.Xna.Framework.Vector2 (size - asset.Rectangle.Width, destination.Value.Y);
 						break;
 					case Direction.Right:
 						position = new Microsoft.Xna.Framework.Vector2 (GameRoot.width + size, destination.Value.Y);

@@ -53,7 +53,7 @@ namespace Core.Classes.Game.Enities
 			PolygonShape dynamicBox = new PolygonShape();
 			dynamicBox.SetAsBox(
 				texture.Width / MainGame.pixel_in_meter * size.X / 2,
-					texture.Width / MainGame.pixel_in_meter * size.Y / 2);
+					texture.Height / MainGame.pixel_in_meter * size.Y / 2);
 
 			return dynamicBox;
 		}

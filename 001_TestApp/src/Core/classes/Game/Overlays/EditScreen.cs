@@ -238,6 +238,7 @@ namespace Core.Classes.Game.Overlays
             RemoveAssetsByTag("outlines");
             RemoveAssetsByTag("help");
             HideGuideOutlines();
+            guide_outlines.Clear();
             RemoveHint();
             for (int i = 0; i < buttons.Length; i++)
             {
@@ -676,7 +677,7 @@ namespace Core.Classes.Game.Overlays
                         {
                             selected_button = null;
                             GetLevelXml();
-                            if (CheckLevel(true))
+                            if (CheckLevel(false))
                             {
                                 Reset();
                                 Save(false);

@@ -58,7 +58,7 @@ namespace Core.Classes.Platform {
             foreach (GameRenderObject go in merge_objects) {
                 if (go.Position.X < minx)
                     minx = (int)go.Position.X;
-                if (go.Position.X < miny)
+                if (go.Position.Y < miny)
                     miny = (int)go.Position.Y;
                 if (go.Position.X + go.texture.Width > maxw)
                     maxw = (int)(go.Position.X + go.texture.Width);
@@ -185,7 +185,7 @@ namespace Core.Classes.Platform {
 
                 GL.Oes.FramebufferTexture2D(All.FramebufferOes, All.ColorAttachment0Oes, All.Texture2D, attachment_id, 0);
 
-                GL.ClearColor(1, 0, 0, 1);
+                GL.ClearColor(0, 0, 0, 0);
                 GL.Clear(ClearBufferMask.ColorBufferBit);
                 All status = GL.Oes.CheckFramebufferStatus(All.FramebufferOes);
                 if (status != All.FramebufferCompleteOes)

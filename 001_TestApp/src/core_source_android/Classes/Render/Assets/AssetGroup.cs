@@ -204,7 +204,7 @@ namespace Core.Classes.Render.Assets
     		List<Asset> assets = this.assets.ToList();
     		foreach ( Asset asset in assets )
     		{
-    			this.assets.Remove(asset);
+    			RemoveAsset(asset);
     		}
     	}
 

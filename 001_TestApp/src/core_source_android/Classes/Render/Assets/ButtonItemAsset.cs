@@ -122,9 +122,9 @@ namespace Core.Classes.Render.Assets
                 else
                 {
                     part = "2";
-                    if ( l- i < 64)
+                    if ( l - 1 - i < 64)
                     {
-                        diff = l - i;
+                        diff = l - 1 - i;
                         i = size;
                     }
                     else
@@ -163,7 +163,7 @@ namespace Core.Classes.Render.Assets
             int max_size = 0;
             foreach (CombinedButtonItemAsset button in buttons_to_add)
             {
-                int size = (int) RenderHelper.MeasureString(button.text, button.font_type).X;
+                int size = (int) RenderHelper.MeasureString(button.text.ToUpper(), button.font_type).X;
                 if (button.add_part != null)
                 {
                     size += GameRoot.textures[button.add_part].Width + button.part_offset;

@@ -136,7 +136,7 @@ namespace Core.Classes.Game
 		}
 		
 		public static void OnMouseUp(DownTest click_test){
-			if(!mouse_down && GameBase.mouse_state.LeftButton == MouseStatePort.ButtonState.Released){
+			if(mouse_down && GameBase.mouse_state.LeftButton == MouseStatePort.ButtonState.Released){
 				click_test(Vector2.Distance(down_point, new Vector2((float)GameBase.mouse_state.X, (float)GameBase.mouse_state.Y)) < 50);
 			}
 		}

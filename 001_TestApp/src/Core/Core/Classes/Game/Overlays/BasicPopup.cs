@@ -44,7 +44,8 @@ namespace Core.Classes.Game.Overlays
             this.closing = true;
             this.closing_deactive_current = true;
             this.RemoveAssets(this.assets);
-            this.CloseCallback();
+            if (this.CloseCallback != null)
+                this.CloseCallback();
         }
         public override void update()
         {

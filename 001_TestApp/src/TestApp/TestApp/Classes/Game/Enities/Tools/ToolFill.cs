@@ -14,7 +14,7 @@ namespace Core.Classes.Game.Enities.Tools
 
 		public override string getName()
 		{
-			return "Clone";
+			return "Fill";
 		}
 	}
 }
