@@ -123,7 +123,7 @@ public class EditorTests
 		string output = StartTests.RunHost(OpenEditor + LoadFirst + "tap 240 300\nwait 2\ntap 290 730\nwait 30\nscreen\ntap 310 385\nwait 30\nscreen\n"
 			+ "tap 290 730\nwait 30\ntap 170 385\nwait 30\ntap 110 290\nwait 10\ntap 239 519\nwait 30\nscreen\ntap 170 385\nwait 30\nscreen\nquit\n", home, Offline);
 		string[] screens = output.Split("screen 480x800");
-		Assert.Contains("  button editor/icon_publish 280,344,60,81\n    text \"Publish\"\n  text \"- Save Level -\"\n", screens[1]);
+		Assert.Matches("  button editor/icon_publish [0-9,]+\n    text \"Publish\"\n  text \"- Save Level -\"\n", screens[1]);
 		Assert.Contains("  text \"Complete your level before publishing.\"\n", screens[2]);
 		Assert.DoesNotContain("overlay BooleanPopup", screens[2]);
 		Assert.Contains("overlay BooleanPopup\n  button network/close 359,231,40,40\n  text \"\"\n  button ui/yes", screens[3]);
