@@ -14,8 +14,8 @@ namespace Core
 		{
 			global::Java.Lang.String java_id = new global::Java.Lang.String(id);
 			IntPtr methodID = JNIEnv.GetStaticMethodID(_helperClass, "Init", "(Landroid/app/Activity;Landroid/widget/FrameLayout;Ljava/lang/String;)Landroid/view/View;");
-			IntPtr i2 = JNIEnv.CallStaticObjectMethod(_helperClass, methodID, new JValue((IJavaObject)context), new JValue((IJavaObject)frame_layout), new JValue((IJavaObject)java_id));
-			return new global::Java.Lang.Object(i2, JniHandleOwnership.TransferLocalRef).JavaCast<View>();
+			IntPtr view_handle = JNIEnv.CallStaticObjectMethod(_helperClass, methodID, new JValue((IJavaObject)context), new JValue((IJavaObject)frame_layout), new JValue((IJavaObject)java_id));
+			return new global::Java.Lang.Object(view_handle, JniHandleOwnership.TransferLocalRef).JavaCast<View>();
 		}
 
 		public static void Refresh(global::Android.Views.View view, string deviceid)

@@ -29,16 +29,16 @@ namespace Core
 		}
 		
 		public void CreateTexture(){
-			int gl_texture_id_1 = 0;
-			GL.GenTextures(1, out gl_texture_id_1);
-			GL.BindTexture((All)All.Texture2D, (int)gl_texture_id_1);
+			int texture_id = 0;
+			GL.GenTextures(1, out texture_id);
+			GL.BindTexture((All)All.Texture2D, (int)texture_id);
 
 			GL.TexImage2D((All)All.Texture2D, 0, (int)All.Rgba, 1024, 1024, 0,
 			                      (All)All.Rgba, (All)All.UnsignedByte, IntPtr.Zero);
 
 			GL.TexParameterx((All)All.Texture2D, (All)All.TextureMinFilter, (int)All.Linear);
 			GL.TexParameterx((All)All.Texture2D, (All)All.TextureMagFilter, (int)All.Linear);
-			gl_texture_id = gl_texture_id_1;
+			gl_texture_id = texture_id;
 		}
 		
 	}

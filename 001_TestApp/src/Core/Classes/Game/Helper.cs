@@ -12,7 +12,7 @@ namespace Core.Classes.Game
 {
 	public class Helper
 	{
-		public static float RAD_TO_DEG = (float)Math.PI / 180f;
+		public static float DEG_TO_RAD = (float)Math.PI / 180f;
 		
 		public delegate bool CollisionTest(Fixture fixture);
 		

@@ -252,9 +252,9 @@ namespace Core.Classes.Game
 
         public void GoBack()
         {
-            List<Overlay> counter = overlays.OrderByDescending(x => x.back_order).ToList<Overlay>();
+            List<Overlay> sorted_overlays = overlays.OrderByDescending(x => x.back_order).ToList<Overlay>();
 
-            foreach (Overlay x in counter)
+            foreach (Overlay x in sorted_overlays)
                 if (x.CanGoBack())
                 {
                     x.back = true;

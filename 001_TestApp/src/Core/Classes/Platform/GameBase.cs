@@ -162,10 +162,10 @@ namespace Core.Classes.Platform
             addItems(objects_to_show);
         }
 
-        public override void RemoveItem(GameRenderObject objects_to_remove)
+        public override void RemoveItem(GameRenderObject object_to_remove)
         {
-            render_objects.Remove(objects_to_remove);
-            base.RemoveItem(objects_to_remove);
+            render_objects.Remove(object_to_remove);
+            base.RemoveItem(object_to_remove);
         }
 
         public FontInstance renderFont(string text, Font font, Microsoft.Xna.Framework.Vector2 vector)

@@ -23,7 +23,7 @@ namespace Core.Classes.Platform
         private List<short> indices = new List<short>();
         private int loading_progress;
         GameRenderObject loading_render_object;
-        GameRenderObject loading_render_object2;
+        GameRenderObject loading_progress_render_object;
         private float items_to_load;
         private float items_loaded;
 
@@ -102,8 +102,8 @@ namespace Core.Classes.Platform
             loading_progress = -1;
             if (loading_render_object != null)
                 RemoveItem(loading_render_object);
-            if (loading_render_object2 != null)
-                RemoveItem(loading_render_object2);
+            if (loading_progress_render_object != null)
+                RemoveItem(loading_progress_render_object);
 
             this.blending = false;
         }
@@ -152,13 +152,13 @@ namespace Core.Classes.Platform
                 loading_render_object.Color = Microsoft.Xna.Framework.Color.Gray;
                 addItem(loading_render_object);
 
-                loading_render_object2 = new GameRenderObject();
-                loading_render_object2.texture = atlas;
-                loading_render_object2.scalable = false;
-                loading_render_object2.Position = new Microsoft.Xna.Framework.Vector2(GameBase.ViewportWidth / 2 - 100, GameBase.ViewportHeight / 2 - 20);
-                loading_render_object2.Scale = new Microsoft.Xna.Framework.Vector2(5, 40);
-                loading_render_object2.Color = Microsoft.Xna.Framework.Color.White;
-                addItem(loading_render_object2);
+                loading_progress_render_object = new GameRenderObject();
+                loading_progress_render_object.texture = atlas;
+                loading_progress_render_object.scalable = false;
+                loading_progress_render_object.Position = new Microsoft.Xna.Framework.Vector2(GameBase.ViewportWidth / 2 - 100, GameBase.ViewportHeight / 2 - 20);
+                loading_progress_render_object.Scale = new Microsoft.Xna.Framework.Vector2(5, 40);
+                loading_progress_render_object.Color = Microsoft.Xna.Framework.Color.White;
+                addItem(loading_progress_render_object);
 
                 items_to_load = packs_info.Count;
                 items_loaded = 0;
@@ -173,8 +173,8 @@ namespace Core.Classes.Platform
                 int progress = (int)(200.0f * (items_loaded / items_to_load));
                 LoadTexture("hpstuffed" + loading_progress, textureIds[loading_progress], packs_info[loading_progress].compressed);
 
-                loading_render_object2.Position = new Microsoft.Xna.Framework.Vector2(GameBase.ViewportWidth / 2 - 100, GameBase.ViewportHeight / 2 - 20);
-                loading_render_object2.Scale = new Microsoft.Xna.Framework.Vector2(progress, 40);
+                loading_progress_render_object.Position = new Microsoft.Xna.Framework.Vector2(GameBase.ViewportWidth / 2 - 100, GameBase.ViewportHeight / 2 - 20);
+                loading_progress_render_object.Scale = new Microsoft.Xna.Framework.Vector2(progress, 40);
                 System.Console.WriteLine("UPDATED RENDER TEXTURE");
             }
 
@@ -183,7 +183,7 @@ namespace Core.Classes.Platform
             GL.BindTexture(All.Texture2D, 0);
             System.Console.WriteLine("END BIND TEXTURE");
             QuickDraw(loading_render_object);
-            QuickDraw(loading_render_object2);
+            QuickDraw(loading_progress_render_object);
 
             System.Console.WriteLine("QUICKDRAW");
             loading_progress++;
@@ -191,7 +191,7 @@ namespace Core.Classes.Platform
             if (loading_progress == packs_info.Count)
             {
                 RemoveItem(loading_render_object);
-                RemoveItem(loading_render_object2);
+                RemoveItem(loading_progress_render_object);
                 current_texture = -1;
                 GameRoot.loaded = true;
 

@@ -143,21 +143,21 @@ namespace Core.Classes.ZalviRelNetwork
 			
 			if(warned == 0)
 			{
-				BooleanPopup confirm_exit_overlay = new BooleanPopup();
-				confirm_exit_overlay.title = "- "+Strings.Current.Notification+" -";
-				confirm_exit_overlay.first_button_asset = "ui/yes";
-				confirm_exit_overlay.first_button_text = Strings.Current.yes;
-				confirm_exit_overlay.first_button_callback = delegate() {confirm_exit_overlay.closePopup(); MainGame.level_storage.set("warned","1"); findLevel();};
-				confirm_exit_overlay.second_button_asset = "ui/no";
-				confirm_exit_overlay.second_button_text = Strings.Current.no;
-				confirm_exit_overlay.text = Strings.Current.PlayerCreatedLevelsMessage;
-				confirm_exit_overlay.second_button_callback = delegate() {confirm_exit_overlay.closePopup();};
+				BooleanPopup warning_overlay = new BooleanPopup();
+				warning_overlay.title = "- "+Strings.Current.Notification+" -";
+				warning_overlay.first_button_asset = "ui/yes";
+				warning_overlay.first_button_text = Strings.Current.yes;
+				warning_overlay.first_button_callback = delegate() {warning_overlay.closePopup(); MainGame.level_storage.set("warned","1"); findLevel();};
+				warning_overlay.second_button_asset = "ui/no";
+				warning_overlay.second_button_text = Strings.Current.no;
+				warning_overlay.text = Strings.Current.PlayerCreatedLevelsMessage;
+				warning_overlay.second_button_callback = delegate() {warning_overlay.closePopup();};
 				
-				confirm_exit_overlay.CloseCallback = delegate() {popup_stack.Remove(confirm_exit_overlay);};
+				warning_overlay.CloseCallback = delegate() {popup_stack.Remove(warning_overlay);};
 				
 					
-				MainGame.activateOverlay(confirm_exit_overlay);
-				popup_stack.Add(confirm_exit_overlay);
+				MainGame.activateOverlay(warning_overlay);
+				popup_stack.Add(warning_overlay);
 			} else
 				findLevel();
 		}
@@ -210,7 +210,7 @@ namespace Core.Classes.ZalviRelNetwork
 				public Asset[] DrawChart (string prefix, AssetGroup bg_overlay_asset, XElement stats)
 		{
 			List<Asset> assets = new List<Asset>();
-			int max_width = 0;
+			int max_value = 0;
 			int max_point = 0;
 			int count = stats.Elements(prefix+"stat").Count();		
 				
@@ -225,8 +225,8 @@ namespace Core.Classes.ZalviRelNetwork
 				int v = int.Parse(s.Attribute("count").Value,CultureInfo.InvariantCulture);
 				max_point = int.Parse(s.Attribute("max").Value,CultureInfo.InvariantCulture);
 				
-				if(v > max_width)
-					max_width = v;
+				if(v > max_value)
+					max_value = v;
 			}
 			
 			if(max_point <= 0)
@@ -235,7 +235,7 @@ namespace Core.Classes.ZalviRelNetwork
 			if(prefix == "medal_")
 			{
 				max_point = 100;
-				max_width = 100;
+				max_value = 100;
 			}
 			
 			assets.Add(new Asset() {asset="outline",Scale=new Vector2(2,start_y+5+20),Color=new Color(125,125,125),Position=new Vector2(w+40+2,100),tag="chart",start_transition=new FadeTransition() {duration=300},end_transition=new FadeTransition() {duration=300}});
@@ -267,7 +267,7 @@ namespace Core.Classes.ZalviRelNetwork
 					val = i*5;
 				}
 			
-				float h = (float)val/(float)max_width*(float)(start_y);
+				float h = (float)val/(float)max_value*(float)(start_y);
 
 					
 				if(h>0)
@@ -342,34 +342,34 @@ namespace Core.Classes.ZalviRelNetwork
 		
 		public int getCurrentMedalPoints()
 		{
-    		XElement level = MainGame.storage.ReadXML("stats");
-    		if(level == null)
+    		XElement stats = MainGame.storage.ReadXML("stats");
+    		if(stats == null)
     		{
     			return 0;
     		}
-    		if(level.Attribute("medal_current_points") == null)
+    		if(stats.Attribute("medal_current_points") == null)
     		{
     			return 0;
     		}
     		
-    		return int.Parse(level.Attribute("medal_current_points").Value,CultureInfo.InvariantCulture);
+    		return int.Parse(stats.Attribute("medal_current_points").Value,CultureInfo.InvariantCulture);
 		}
 		
 		public void saveMedalPoints(int medals)
 		{
-    		XElement level = MainGame.storage.ReadXML("stats");
-    		if(level == null)
+    		XElement stats = MainGame.storage.ReadXML("stats");
+    		if(stats == null)
     		{
     			return;
     		}
-    		if(level.Attribute("medal_current_points") == null)
+    		if(stats.Attribute("medal_current_points") == null)
     		{
     			return;
     		}
     		
-    		level.Attribute("medal_current_points").SetValue(medals);
+    		stats.Attribute("medal_current_points").SetValue(medals);
     		
-    		MainGame.storage.WriteXML("stats",level,true);
+    		MainGame.storage.WriteXML("stats",stats,true);
 		}
 		
 		public int getTotalMedalPoints()

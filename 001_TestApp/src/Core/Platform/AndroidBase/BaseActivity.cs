@@ -64,10 +64,10 @@ namespace Core.Platform.AndroidBase
 			
 			Console.WriteLine("HOME");
 			
-				int l = (int)(WindowManager.DefaultDisplay.Width > WindowManager.DefaultDisplay.Height ? WindowManager.DefaultDisplay.Width : WindowManager.DefaultDisplay.Height);
-				int t = (int)(WindowManager.DefaultDisplay.Width > WindowManager.DefaultDisplay.Height ? WindowManager.DefaultDisplay.Height : WindowManager.DefaultDisplay.Width);
-				Height = (t > l) ? t : l;
-				Width = (t > l) ? l : t;
+				int long_side = WindowManager.DefaultDisplay.Width > WindowManager.DefaultDisplay.Height ? WindowManager.DefaultDisplay.Width : WindowManager.DefaultDisplay.Height;
+				int short_side = WindowManager.DefaultDisplay.Width > WindowManager.DefaultDisplay.Height ? WindowManager.DefaultDisplay.Height : WindowManager.DefaultDisplay.Width;
+				Height = (short_side > long_side) ? short_side : long_side;
+				Width = (short_side > long_side) ? long_side : short_side;
 			
 			Window.SetSoftInputMode(SoftInput.StateHidden);
 			

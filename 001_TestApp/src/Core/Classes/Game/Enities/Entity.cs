@@ -193,23 +193,23 @@ namespace Core.Classes.Game.Enities
 			});
             return array[array.Length - 1];
         }
-        public virtual void move(Vector2 vector2, bool set_edit_position)
+        public virtual void move(Vector2 new_position, bool set_edit_position)
         {
             if (set_edit_position)
             {
-                this.edit_position = vector2;
+                this.edit_position = new_position;
             }
             if (this.body == null)
             {
                 return;
             }
-            this.body.SetTransform(new Vector2(vector2.X / MainGame.pixel_in_meter, vector2.Y / MainGame.pixel_in_meter), this.angle * Helper.RAD_TO_DEG);
+            this.body.SetTransform(new Vector2(new_position.X / MainGame.pixel_in_meter, new_position.Y / MainGame.pixel_in_meter), this.angle * Helper.DEG_TO_RAD);
             this.updateRenderObject();
         }
         public void rotate(float angle)
         {
             this.angle = angle;
-            this.body.SetTransform(this.body.GetPosition(), this.angle * Helper.RAD_TO_DEG);
+            this.body.SetTransform(this.body.GetPosition(), this.angle * Helper.DEG_TO_RAD);
         }
         public virtual void collidesWith(Entity entity, Contact contact)
         {

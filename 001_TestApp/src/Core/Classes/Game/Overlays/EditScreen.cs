@@ -362,8 +362,8 @@ namespace Core.Classes.Game.Overlays
                     {
                         if (scale_start != null)
                         {
-                            Point mouse_position = new Point(scale_start.Value.X - GameBase.mouse_state.X, scale_start.Value.Y - GameBase.mouse_state.Y);
-                            entity.increaseSize(mouse_position);
+                            Point diff_point = new Point(scale_start.Value.X - GameBase.mouse_state.X, scale_start.Value.Y - GameBase.mouse_state.Y);
+                            entity.increaseSize(diff_point);
                         }
                         scale_start = new Point(GameBase.mouse_state.X, GameBase.mouse_state.Y);
                     }
@@ -774,7 +774,7 @@ namespace Core.Classes.Game.Overlays
                 iter.body.SetAngularVelocity(0.0f);
                 iter.body.ResetMassData();
                 iter.body.Rotation = 0.0f;
-                iter.body.SetTransform(iter.edit_position / MainGame.pixel_in_meter, iter.angle * Helper.RAD_TO_DEG);
+                iter.body.SetTransform(iter.edit_position / MainGame.pixel_in_meter, iter.angle * Helper.DEG_TO_RAD);
                 iter.setBodyType(!WorldScreenBase.edit_state);
             }
             foreach (Entity iter in Entities)

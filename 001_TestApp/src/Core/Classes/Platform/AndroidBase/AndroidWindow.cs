@@ -43,21 +43,21 @@ namespace Core.Classes.Platform.AndroidBase
 		{
 			base.OnLoad(e);
 			
-			int s1 = Size.Width > Size.Height ? Size.Width : Size.Height;
-			int s2 = Size.Width > Size.Height ? Size.Height : Size.Width;
+			int long_side = Size.Width > Size.Height ? Size.Width : Size.Height;
+			int short_side = Size.Width > Size.Height ? Size.Height : Size.Width;
 			
-			int w = (s2 > s1) ? s2 : s1;
-			int h = (s2 > s1) ? s1 : s2;
+			int height = (short_side > long_side) ? short_side : long_side;
+			int width = (short_side > long_side) ? long_side : short_side;
 			
 			context = this.Context;
 		
 			if(game == null){
 				game = new Classes.Game.MainGame();
 			
-				BaseActivity.Width = h;
-				BaseActivity.Height = w;
-				GameBase.ViewportWidth = h;
-				GameBase.ViewportHeight = w;
+				BaseActivity.Width = width;
+				BaseActivity.Height = height;
+				GameBase.ViewportWidth = width;
+				GameBase.ViewportHeight = height;
 
 				game.Initialize();
 			}

@@ -40,7 +40,7 @@ namespace Core.Classes.ZalviRelNetwork.Overlays {
 		public bool showing_popup;
 		private bool quick_screen_view;
 		private Asset top_left_timer_asset;
-		private bool should_unpause;
+		private bool was_paused;
 		private bool should_hide_ad;
 		private AssetGroup bg_overlay_asset;
 		private List<Asset> screen_assets;
@@ -298,7 +298,7 @@ namespace Core.Classes.ZalviRelNetwork.Overlays {
 					Scale = new Vector2(GameRoot.width, GameRoot.height)
 				});
 				showing_popup = true;
-				this.should_unpause = MainGame.pause;
+				this.was_paused = MainGame.pause;
 				MainGame.pause = true;
 				this.should_hide_ad = !MainGame.showing_ad;
 				MainGame.showAd();
@@ -508,8 +508,8 @@ namespace Core.Classes.ZalviRelNetwork.Overlays {
 						asset = MainGame.Font,
 						text = "- " + Strings.Current.network + " -"
 					});
-					foreach (NetworkGame game_kvp in network.games) {
-						NetworkGame current_game = game_kvp;
+					foreach (NetworkGame game in network.games) {
+						NetworkGame current_game = game;
 						AssetGroupButton asset = new AssetGroupButton() {
 							Position = new Vector2(35, 100 + yp),
 							index = 1,
@@ -521,11 +521,11 @@ namespace Core.Classes.ZalviRelNetwork.Overlays {
 						};
 						asset.AddAssets(
 							new Asset() {
-								asset = GameRoot.textures.ContainsKey("games/" + game_kvp.code) ? "games/" + game_kvp.code : "network/loading_image",
+								asset = GameRoot.textures.ContainsKey("games/" + game.code) ? "games/" + game.code : "network/loading_image",
 								Position = new Vector2(0, 0),
 							},
-							new FontAsset() { Position = new Vector2(72, 10), asset = MainGame.Font, text = game_kvp.name },
-							new FontAsset() { Position = new Vector2(72, 35), asset = MainGame.Font, Color = Color.Yellow, text = game_kvp.plays > 0 ? game_kvp.plays + " " + Strings.Current.games_played : "Play it now!" }
+							new FontAsset() { Position = new Vector2(72, 10), asset = MainGame.Font, text = game.name },
+							new FontAsset() { Position = new Vector2(72, 35), asset = MainGame.Font, Color = Color.Yellow, text = game.plays > 0 ? game.plays + " " + Strings.Current.games_played : "Play it now!" }
 						);
 						screen_assets.Add(asset);
 						clip_assets.Add(asset);
@@ -645,9 +645,9 @@ namespace Core.Classes.ZalviRelNetwork.Overlays {
 				bg_overlay_asset.RemoveAssetsByTag("chart");
 				XElement xmlData = MainGame.storage.ReadXML("stats");
 				if (xmlData!=null) {
-					Asset[] strung = level_helper.DrawChart(prefix, bg_overlay_asset, xmlData);
-					this.screen_assets.AddRange(strung);
-					bg_overlay_asset.AddAssets(strung);
+					Asset[] chart_assets = level_helper.DrawChart(prefix, bg_overlay_asset, xmlData);
+					this.screen_assets.AddRange(chart_assets);
+					bg_overlay_asset.AddAssets(chart_assets);
 					this.updateMedals(int.Parse(xmlData.Attribute("medal_current_points").Value, CultureInfo.InvariantCulture), 100);
 				} else {
 					FontAsset asset = new FontAsset() {
@@ -682,21 +682,21 @@ namespace Core.Classes.ZalviRelNetwork.Overlays {
 			task.Show();
 		}
 		private string getNumString(int number) {
-			string num = "th";
+			string suffix = "th";
 			int last_two = Math.Abs(number % 100);
 			if (last_two >= 11 && last_two <= 13) {
-				return num;
+				return suffix;
 			}
 			if (number.ToString().EndsWith("1")) {
-				num = "st";
+				suffix = "st";
 			}
 			if (number.ToString().EndsWith("2")) {
-				num = "nd";
+				suffix = "nd";
 			}
 			if (number.ToString().EndsWith("3")) {
-				num = "rd";
+				suffix = "rd";
 			}
-			return num;
+			return suffix;
 		}
 		private void closeWindow() {
 			if (!showing_popup) {
@@ -705,7 +705,7 @@ namespace Core.Classes.ZalviRelNetwork.Overlays {
 			if (this.should_hide_ad) {
 				MainGame.hideAd();
 			}
-			MainGame.pause = this.should_unpause;
+			MainGame.pause = this.was_paused;
 			this.current_screen = CurrentScreen.None;
 			this.showing_popup = false;
 			this.RemoveAssets(this.assets);

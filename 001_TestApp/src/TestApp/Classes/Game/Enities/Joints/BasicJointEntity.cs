@@ -68,14 +68,11 @@ namespace TestApp.Classes.Game.Enities.Joints
 
 			if (a != null && b != null)
 			{
-				Body a1 = a.GetBody();
-				Body b1 = b.GetBody();
-				setJoint(getJointType(a1, b1));
+				setJoint(getJointType(a.GetBody(), b.GetBody()));
 			}
 			else if (a != null)
 			{
-				Body f = a.GetBody();
-				setJoint(getJointType(f));
+				setJoint(getJointType(a.GetBody()));
 			}
 		}
 

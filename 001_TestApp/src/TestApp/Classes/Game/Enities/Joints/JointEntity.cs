@@ -65,8 +65,7 @@ namespace TestApp.Classes.Game.Enities.Joints
 
 			if (a != null)
 			{
-				Body f = a.GetBody();
-				setJoint(getJointType(f));
+				setJoint(getJointType(a.GetBody()));
 			}
 		}
 
