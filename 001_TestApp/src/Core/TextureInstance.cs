@@ -31,13 +31,13 @@ namespace Core
 		public void CreateTexture(){
 			int texture_id = 0;
 			GL.GenTextures(1, out texture_id);
-			GL.BindTexture((All)All.Texture2D, (int)texture_id);
+			GL.BindTexture(All.Texture2D, texture_id);
 
-			GL.TexImage2D((All)All.Texture2D, 0, (int)All.Rgba, 1024, 1024, 0,
-			                      (All)All.Rgba, (All)All.UnsignedByte, IntPtr.Zero);
+			GL.TexImage2D(All.Texture2D, 0, (int)All.Rgba, Classes.Render.AtlasTexture.PageSize, Classes.Render.AtlasTexture.PageSize, 0,
+			                      All.Rgba, All.UnsignedByte, IntPtr.Zero);
 
-			GL.TexParameterx((All)All.Texture2D, (All)All.TextureMinFilter, (int)All.Linear);
-			GL.TexParameterx((All)All.Texture2D, (All)All.TextureMagFilter, (int)All.Linear);
+			GL.TexParameterx(All.Texture2D, All.TextureMinFilter, (int)All.Linear);
+			GL.TexParameterx(All.Texture2D, All.TextureMagFilter, (int)All.Linear);
 			gl_texture_id = texture_id;
 		}
 		

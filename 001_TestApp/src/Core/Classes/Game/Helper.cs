@@ -130,14 +130,14 @@ namespace Core.Classes.Game
 		public static void OnMouseDown(DownTest click_test){
 			if(mouse_down){
 				if(GameBase.mouse_state.LeftButton == MouseStatePort.ButtonState.Pressed){
-					click_test(Vector2.Distance(down_point, new Vector2((float)GameBase.mouse_state.X, (float)GameBase.mouse_state.Y)) < 50);
+					click_test(Vector2.Distance(down_point, new Vector2(GameBase.mouse_state.X, GameBase.mouse_state.Y)) < 50);
 				}
 			}
 		}
 		
 		public static void OnMouseUp(DownTest click_test){
 			if(mouse_down && GameBase.mouse_state.LeftButton == MouseStatePort.ButtonState.Released){
-				click_test(Vector2.Distance(down_point, new Vector2((float)GameBase.mouse_state.X, (float)GameBase.mouse_state.Y)) < 50);
+				click_test(Vector2.Distance(down_point, new Vector2(GameBase.mouse_state.X, GameBase.mouse_state.Y)) < 50);
 			}
 		}
 		

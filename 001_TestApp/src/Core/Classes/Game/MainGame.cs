@@ -96,7 +96,7 @@ namespace Core.Classes.Game
             {
                 GameRoot.scale = GameRoot.height / (float)GameBase.PreferredHeight;
                 GameRoot.width = (int)( GameRoot.width / GameRoot.scale);
-                GameRoot.height = 800;
+                GameRoot.height = GameBase.PreferredHeight;
             }
             else
             {

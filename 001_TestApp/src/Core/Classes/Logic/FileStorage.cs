@@ -55,7 +55,7 @@ namespace Core.Classes.Logic
 			return documents.TryGetValue(key, out xml) ? new XElement(xml) : null;
 		}
 
-		// The callers pass false for levels and true for the "stats" document; nothing tells what the flag meant, so it is not used.
+		// The callers pass false for levels and true for the "stats" document; the flag is not used.
 		public void WriteXML(string key, XElement xml, bool flag)
 		{
 			documents[key] = new XElement(xml);

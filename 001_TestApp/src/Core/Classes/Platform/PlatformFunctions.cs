@@ -163,7 +163,7 @@ namespace Core.Classes.Platform {
 					for (int i = 0; i < pixels.Length; i++)
 					{
 						int pixel = pixels[i];
-						pixels[i] = (int)((long)(pixel & -16711936) | (long)(pixel & 255) << 16 | (long)(pixel >> 16 & 255));
+						pixels[i] = (pixel & -16711936) | (pixel & 255) << 16 | (pixel >> 16 & 255);
 					}
 				}
 				bitmap.Dispose();

@@ -12,7 +12,7 @@ namespace Core.Classes.Platform {
     public class RenderHelper
     {
         private static uint framebuffer = 0;
-        private static int last_gl_texture_id = (int)0;
+        private static int last_gl_texture_id = 0;
         private static int last_framebuffer_texture = 0;
         private static ArevaloRectanglePacker texture_packer;
         public static List<RenderHelperTextureCombination> combinations = new List<RenderHelperTextureCombination>();
@@ -71,11 +71,11 @@ namespace Core.Classes.Platform {
             try
             {
                 if (texture_packer == null) {
-                    texture_packer = new ArevaloRectanglePacker(1024, 1024);
+                    texture_packer = new ArevaloRectanglePacker(AtlasTexture.PageSize, AtlasTexture.PageSize);
                 }
                 if (!texture_packer.TryPack(at.Width + 3, at.Height + 3, out atp))
                 {
-                    texture_packer = new ArevaloRectanglePacker(1024, 1024);
+                    texture_packer = new ArevaloRectanglePacker(AtlasTexture.PageSize, AtlasTexture.PageSize);
                     atp = texture_packer.Pack(at.Width + 3, at.Height + 3);
                     last_gl_texture_id = 0;
                 }
@@ -86,7 +86,7 @@ namespace Core.Classes.Platform {
                 {
                     GL.GenTextures(1, out attachment_to);
                     GL.BindTexture(All.Texture2D, attachment_to);
-                    GL.TexImage2D(All.Texture2D, 0, (int)All.Rgba, 1024, 1024, 0, All.Rgba, All.UnsignedByte, System.IntPtr.Zero);
+                    GL.TexImage2D(All.Texture2D, 0, (int)All.Rgba, AtlasTexture.PageSize, AtlasTexture.PageSize, 0, All.Rgba, All.UnsignedByte, System.IntPtr.Zero);
                     GL.TexParameterx(All.Texture2D, All.TextureMinFilter, (int)All.Linear);
                     GL.TexParameterx(All.Texture2D, All.TextureMagFilter, (int)All.Linear);
                     GL.TexParameterx(All.Texture2D, All.GenerateMipmap, 1);
@@ -145,10 +145,10 @@ namespace Core.Classes.Platform {
             GL.Oes.BindFramebuffer(All.FramebufferOes, framebuffer);
             GL.MatrixMode(All.Projection);
             GL.LoadIdentity();
-            GL.Ortho(0, 1024, 1024, 0, -1, 1);
+            GL.Ortho(0, AtlasTexture.PageSize, AtlasTexture.PageSize, 0, -1, 1);
             GL.MatrixMode(All.Modelview);
 
-            GL.Viewport(0, 0, 1024, 1024);
+            GL.Viewport(0, 0, AtlasTexture.PageSize, AtlasTexture.PageSize);
             GL.LoadIdentity();
         }
 
@@ -178,7 +178,7 @@ namespace Core.Classes.Platform {
         public static void MapVerticies (TextureInstance instance, Microsoft.Xna.Framework.Graphics.VertexPositionColor[] vertexPositionColor) {
             try {
                 int attachment_id = instance.gl_texture_id;
-                GL.BindTexture(All.Texture2D, (int)0);
+                GL.BindTexture(All.Texture2D, 0);
                 if (framebuffer == 0)
                     GL.Oes.GenFramebuffers(1, out framebuffer);
                 StartFramebufferView();
@@ -206,12 +206,12 @@ namespace Core.Classes.Platform {
                     };
                 }
                 GL.Enable(All.Blend);
-                GL.BindTexture(All.Texture2D, (int)0);
+                GL.BindTexture(All.Texture2D, 0);
                 GL.BufferData<PointStruct>(All.ArrayBuffer, new System.IntPtr(verticies.Length * PointStruct.Stride), verticies, All.DynamicDraw);
                 GL.DrawArrays(All.Triangles, 0, verticies.Length);
                 ResetFramebufferView();
                 GL.Enable(All.Texture2D);
-                instance.gl_texture_id = (int)attachment_id;
+                instance.gl_texture_id = attachment_id;
             } catch (Exception e) {
                 Network.SendError("Framebuffer Binding (verticies)", e.Message, "Error Rendering to Texture. Your phone might not support OpenGL framebuffer extension.");
             }

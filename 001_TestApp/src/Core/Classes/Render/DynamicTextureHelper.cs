@@ -10,7 +10,7 @@ namespace Core.Classes.Render
 		//triangles covering a 1024x1024 render target with slanted stripes whose edges are sine curves, in two shades of a random colour darkening downwards
 		public static VertexPositionColor[] StripedCurvedTexture(Random rand)
 		{
-			const int size = 1024;
+			const int size = AtlasTexture.PageSize;
 			const int columns = 32;
 			List<VertexPositionColor> vertices = new List<VertexPositionColor>();
 			Color color = new Color(rand.Next(80, 220), rand.Next(80, 220), rand.Next(80, 220));

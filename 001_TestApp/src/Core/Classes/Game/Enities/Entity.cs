@@ -220,7 +220,7 @@ namespace Core.Classes.Game.Enities
         public virtual void save(XElement entity_element)
         {
             entity_element.SetAttributeValue("id", this.id.ToString(System.Globalization.CultureInfo.InvariantCulture));
-            entity_element.SetAttributeValue("type", base.GetType().ToString().ToString(System.Globalization.CultureInfo.InvariantCulture));
+            entity_element.SetAttributeValue("type", base.GetType().ToString());
             entity_element.SetAttributeValue("x", (this.edit_position.X - GameRoot.offset.X / 2).ToString(System.Globalization.CultureInfo.InvariantCulture));
             entity_element.SetAttributeValue("y", this.edit_position.Y.ToString(System.Globalization.CultureInfo.InvariantCulture));
             entity_element.SetAttributeValue("angle", this.angle.ToString(System.Globalization.CultureInfo.InvariantCulture));

@@ -34,7 +34,7 @@ namespace Core.Classes.Game.Overlays
                 Position = new Vector2(30f, 60f)
             };
             Vector2 v = RenderHelper.MeasureString(fontAsset.text, GameRoot.fonts[MainGame.Font]);
-            v.Y *= (float)this.text.Split(new char[]
+            v.Y *= this.text.Split(new char[]
 			{
 				'\n'
 			}).Length;
@@ -50,7 +50,7 @@ namespace Core.Classes.Game.Overlays
                     duration = 500,
                     direction = SlideTransition.Direction.Bottom
                 },
-                Position = new Vector2((float)(GameRoot.width / 2), (float)(GameRoot.height / 2 - 160) - v.Y / 2f),
+                Position = new Vector2(GameRoot.width / 2, GameRoot.height / 2 - 160 - v.Y / 2f),
                 Align = Asset.RenderAlign.Center
             };
             this.bg_overlay_asset.AddAssets(new Asset[]
@@ -76,7 +76,7 @@ namespace Core.Classes.Game.Overlays
             this.bg_overlay_asset.AddAsset(fontAsset);
             this.bg_overlay_asset.AddAsset(new AssetGroupButton
             {
-                Position = new Vector2((float)(width / 2), 75f + v.Y),
+                Position = new Vector2(width / 2, 75f + v.Y),
                 Align = Asset.RenderAlign.Center,
                 click_callback = delegate
                 {
@@ -101,7 +101,7 @@ namespace Core.Classes.Game.Overlays
             this.bg_overlay_asset.AddAsset(new FontAsset
             {
                 Color = Color.Yellow,
-                Position = new Vector2((float)(width / 2), 20f),
+                Position = new Vector2(width / 2, 20f),
                 Align = Asset.RenderAlign.Center,
                 asset = MainGame.Font,
                 text = this.title

@@ -32,7 +32,7 @@ namespace Core.Classes.Game.Overlays
                 {
                     duration = 500
                 },
-                Scale = new Vector2((float)GameRoot.width, (float)GameRoot.height)
+                Scale = new Vector2(GameRoot.width, GameRoot.height)
             });
         }
         public void closePopup()

@@ -414,7 +414,7 @@ namespace Core.Classes.Game.Overlays
                                 {
                                     remove_entities.Add(item);
                                     if (item is TestApp.Classes.Game.Enities.Joints.DistanceJointEntity)
-                                        remove_entities.Add((Entity)((TestApp.Classes.Game.Enities.Joints.DistanceJointEntity)item).child);
+                                        remove_entities.Add(((TestApp.Classes.Game.Enities.Joints.DistanceJointEntity)item).child);
                                 }
                             }
 

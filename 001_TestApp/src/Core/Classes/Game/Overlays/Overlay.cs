@@ -249,7 +249,7 @@ namespace Core.Classes.Game.Overlays
             if (this.last_button_pressed != null)
             {
                 this.last_button_pressed.Color = Color.White;
-                if (Vector2.Distance(this.last_button_point, new Vector2((float)GameBase.mouse_state.X, (float)GameBase.mouse_state.Y)) <= 50f)
+                if (Vector2.Distance(this.last_button_point, new Vector2(GameBase.mouse_state.X, GameBase.mouse_state.Y)) <= 50f)
                 {
                     this.last_button_pressed.Color = (this.last_button_pressed as ButtonItemInterface).GetDownColor();
                 }
@@ -275,7 +275,7 @@ namespace Core.Classes.Game.Overlays
                 {
                     if (!this.mouse_down_point.HasValue)
                     {
-                        this.mouse_down_point = new Vector2?(new Vector2((float)GameBase.mouse_state.X, (float)GameBase.mouse_state.Y));
+                        this.mouse_down_point = new Vector2(GameBase.mouse_state.X, GameBase.mouse_state.Y);
                     }
                     Rectangle mouse_rect = new Rectangle((int)this.mouse_down_point.Value.X - 10, (int)this.mouse_down_point.Value.Y - 10, 20, 20);
                     List<Asset> list = this.assets.ToList<Asset>();
@@ -301,7 +301,7 @@ namespace Core.Classes.Game.Overlays
                             {
                                 if (asset.added_to_stage)
                                 {
-                                    top_index = new int?(button_index);
+                                    top_index = button_index;
                                 }
                             }
                         }
@@ -326,7 +326,7 @@ namespace Core.Classes.Game.Overlays
                                     {
                                         this.tooltip.Add(asset);
                                         this.last_button_pressed = asset;
-                                        this.last_button_point = new Vector2((float)GameBase.mouse_state.X, (float)GameBase.mouse_state.Y);
+                                        this.last_button_point = new Vector2(GameBase.mouse_state.X, GameBase.mouse_state.Y);
                                     }
                                 }
                             }

@@ -40,7 +40,7 @@ namespace Core.Classes.Render.Assets.Transitions
 			if (reverse)
 				value = max_alpha - value;
 
-			asset.Color = Microsoft.Xna.Framework.Color.FromNonPremultiplied((int)start_color.Value.R, (int)start_color.Value.G, (int)start_color.Value.B, value);
+			asset.Color = Microsoft.Xna.Framework.Color.FromNonPremultiplied(start_color.Value.R, start_color.Value.G, start_color.Value.B, value);
 			
 			if (asset.Color.A >= max_alpha && !reverse || asset.Color.A <= 0 && reverse){
 				FinishTransition ();

@@ -72,7 +72,7 @@ namespace Core.Classes.Render.Assets.Transitions
 						position = new Microsoft.Xna.Framework.Vector2 (destination.Value.X, GameRoot.height);
 						break;
 					case Direction.Top:
-						position = new Microsoft.Xna.Framework.Vector2 ((float)destination.Value.X, (float)-asset.Rectangle.Height);
+						position = new Microsoft.Xna.Framework.Vector2 (destination.Value.X, -asset.Rectangle.Height);
 						break;
 					}
 				} else
