@@ -6,7 +6,7 @@ using Core.Classes.Platform;
 
 namespace TestApp {
     public class VIPButtonAsset : AssetGroupButton  {
-        float scale_degree;
+        float scale_angle;
         Asset VIPInside;
         public VIPButtonAsset() {
             Align = Asset.RenderAlign.Center;
@@ -23,9 +23,9 @@ namespace TestApp {
         }
         public override void update()
         {
-            scale_degree += 0.02f;
-            if (scale_degree >= MathHelper.TwoPi) scale_degree = 0;
-            VIPInside.Scale = new Vector2(0.5f + (float)Math.Sin(scale_degree) * 0.06f, 0.5f + (float)Math.Sin(scale_degree) * 0.06f);
+            scale_angle += 0.02f;
+            if (scale_angle >= MathHelper.TwoPi) scale_angle = 0;
+            VIPInside.Scale = new Vector2(0.5f + (float)Math.Sin(scale_angle) * 0.06f, 0.5f + (float)Math.Sin(scale_angle) * 0.06f);
             base.update();
         }
     }

@@ -43,7 +43,7 @@ namespace TestApp.Classes.Game.Enities
         }
         public virtual Shape getShape() {
             PolygonShape shape = new PolygonShape();
-            shape.SetAsBox((texture.Width - (BodyNum > 0 ? 8 : 0)) / (float)MainGame.pixel_in_meter * size.X / 2, (texture.Height - (BodyNum > 0 ? 8 : 0)) / (float)MainGame.pixel_in_meter * size.Y / 2);
+            shape.SetAsBox((texture.Width - (BodyNum > 0 ? 8 : 0)) / MainGame.pixel_in_meter * size.X / 2, (texture.Height - (BodyNum > 0 ? 8 : 0)) / MainGame.pixel_in_meter * size.Y / 2);
             return shape;
         }
         protected override void CollideSound(float volume)

@@ -35,7 +35,7 @@ namespace TestApp.Classes.Game.Enities
         public virtual Shape getShape()
         {
             CircleShape shape = new CircleShape();
-            shape._radius = (texture.Width / (float)MainGame.pixel_in_meter / 2) * size.X;
+            shape._radius = (texture.Width / MainGame.pixel_in_meter / 2) * size.X;
             return shape;
         }
         protected override void CollideSound(float volume)

@@ -32,7 +32,7 @@ namespace TestApp.Classes.Game.Enities
         public virtual void setShape()
         {
             PolygonShape shape = new PolygonShape();
-            shape.SetAsBox( 20 / (float)MainGame.pixel_in_meter*size.X / 2, texture.Width / (float)MainGame.pixel_in_meter*size.Y / 2);
+            shape.SetAsBox( 20 / MainGame.pixel_in_meter*size.X / 2, texture.Width / MainGame.pixel_in_meter*size.Y / 2);
             FixtureDef fixt_def = new FixtureDef();
             fixt_def.shape = shape;
             fixt_def.density = 1f;
@@ -40,7 +40,7 @@ namespace TestApp.Classes.Game.Enities
             secondary_fixture = body.CreateFixture(fixt_def);
 
             PolygonShape shape2 = new PolygonShape();
-            shape2.SetAsBox(texture.Width / (float)MainGame.pixel_in_meter * size.X / 2, 20 / (float)MainGame.pixel_in_meter*size.Y / 2);
+            shape2.SetAsBox(texture.Width / MainGame.pixel_in_meter * size.X / 2, 20 / MainGame.pixel_in_meter*size.Y / 2);
             FixtureDef fixt_def2 = new FixtureDef();
             fixt_def2.shape = shape2;
             fixt_def2.density = 1f;

@@ -26,7 +26,7 @@ namespace TestApp.Classes.Game.Overlays
             base.init();
             index = -1;
             bottom_bg_texture = new TextureInstance();
-            render_rect = new Rectangle(0, 0, (int) (1024/GameRoot.scale), (int) (1024/GameRoot.scale));
+            render_rect = new Rectangle(0, 0, (int) (AtlasTexture.PageSize/GameRoot.scale), (int) (AtlasTexture.PageSize/GameRoot.scale));
             bottom_render_objects = RenderHelper.BreakBackground(bottom_bg_texture);
             GameBase.Instance.addItems(bottom_render_objects);
 
@@ -55,7 +55,7 @@ namespace TestApp.Classes.Game.Overlays
 
                 render_object.Scale = new Vector2(circle.size, circle.size);
                 render_object.Color = circle.color;
-                ((GameRoot) GameBase.Instance).addItem(render_object);
+                GameBase.Instance.addItem(render_object);
             }
         }
 

@@ -302,31 +302,31 @@ namespace TestApp.Classes.Game.Overlays
                             Align = RenderAlign.CENTER,
                             click_callback = delegate
                             {
-                                bool c1 = false;
+                                bool level_loaded = false;
 
                                 try
                                 {
-                                    c1 = loadLevel(new_level);
+                                    level_loaded = loadLevel(new_level);
                                 }
                                 catch (Exception)
                                 {
-                                    c1 = loadLevel(new_level);
+                                    level_loaded = loadLevel(new_level);
                                 }
 
-                                if (c1)
+                                if (level_loaded)
                                 {
                                     BackgroundScreen overlay = (BackgroundScreen)MainGame.overlays.FirstOrDefault(overlay2 => overlay2.GetType() == typeof(BackgroundScreen));
 
                                     if (overlay != null)
                                     {
                                         int new_background = new_level / 4;
-                                        ((BackgroundScreen)overlay).generateNewBackground(new_background);
+                                        overlay.generateNewBackground(new_background);
                                         MainGame.storage.set("background", new_background.ToString(CultureInfo.InvariantCulture));
                                     }
                                 }
                             }
                         };
-                        AssetGroup level_pick = (AssetGroup)asset_group;
+                        AssetGroup level_pick = asset_group;
                         string asset_name = "level_pick";
                         if (stars[current_level] == 0)
                         {

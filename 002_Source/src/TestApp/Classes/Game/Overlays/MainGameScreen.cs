@@ -163,7 +163,7 @@ namespace TestApp.Classes.Game.Overlays
 
             level_clicks = 0;
             level_name = "";
-            int num = MainGame.world.BodyCount;
+            int body_count = MainGame.world.BodyCount;
             foreach (XElement element in level.Elements())
             {
                 Type entity_type = Type.GetType(element.Attribute("type").Value);
@@ -184,7 +184,7 @@ namespace TestApp.Classes.Game.Overlays
             foreach (XElement element in level.Elements())
             {
                 new_id = int.Parse(element.Attribute("id").Value, CultureInfo.InvariantCulture);
-                entities[new_id].afterLoad(entities.Cast<Entity>().ToList(), element);
+                entities[new_id].afterLoad(entities.ToList(), element);
             }
 
             foreach (GameEntity entity in entities)
@@ -264,7 +264,7 @@ namespace TestApp.Classes.Game.Overlays
                 over_ten_seconds = true;
 
             if (level_timer > 0)
-                level_timer-= (float).5;
+                level_timer-= .5f;
 
             if (!WorldScreenBase.edit_state && !fail && !success)
             {
@@ -317,7 +317,7 @@ namespace TestApp.Classes.Game.Overlays
                             down_queue.color = down_queue.collisions.Where(item => !(item is MeatEntity)).Count() > 0 ? new Microsoft.Xna.Framework.Color(255, 0, 0) : new Microsoft.Xna.Framework.Color(0, 255, 0);
                             down_queue.body.SetLinearVelocity(Microsoft.Xna.Framework.Vector2.Zero);
                             down_queue.body.SetAngularVelocity(0);
-                            down_queue.move(new Microsoft.Xna.Framework.Vector2(GameBase.mouse_state.X, (int)(GameBase.mouse_state.Y + (MainGame.DEVICE_BUILD ? -(70 + (int)(down_queue.texture.Height / 2 * down_queue.size.Y)) : 0))), false);
+                            down_queue.move(new Microsoft.Xna.Framework.Vector2(GameBase.mouse_state.X, GameBase.mouse_state.Y + (MainGame.DEVICE_BUILD ? -(70 + (int)(down_queue.texture.Height / 2 * down_queue.size.Y)) : 0)), false);
                             down_queue.SetActive(true);
                             down_queue.body.SetAwake(true);
                             down_queue.update();
@@ -759,8 +759,8 @@ namespace TestApp.Classes.Game.Overlays
                 CheckVotePopup(WorldScreenBase.current_level, LevelSelectMenuScreenBase.pack);
             else
             {
-                int i = int.Parse(MainGame.level_storage.get("total_levels", "0"), CultureInfo.InvariantCulture);
-                if (i > 10)
+                int total_levels = int.Parse(MainGame.level_storage.get("total_levels", "0"), CultureInfo.InvariantCulture);
+                if (total_levels > 10)
                     CheckVotePopup(0, 0);
             }
 
@@ -771,8 +771,8 @@ namespace TestApp.Classes.Game.Overlays
                 stars_counter = 0;
                 success = true;
 
-                int i = int.Parse(MainGame.storage.get("stars" + WorldScreenBase.current_level + "." + LevelSelectMenuScreenBase.pack, "-1"), CultureInfo.InvariantCulture);
-                if (i >= 0)
+                int saved_stars = int.Parse(MainGame.storage.get("stars" + WorldScreenBase.current_level + "." + LevelSelectMenuScreenBase.pack, "-1"), CultureInfo.InvariantCulture);
+                if (saved_stars >= 0)
                     MainGame.network.unlockAchievement("hpg_ms2_full_cycle");
 
                 if (!over_ten_seconds)
@@ -781,7 +781,7 @@ namespace TestApp.Classes.Game.Overlays
                 if(meat_consumed)
                     level_stars = 1;
 
-                if(level_stars >= i)
+                if(level_stars >= saved_stars)
                     MainGame.storage.set("stars" + WorldScreenBase.current_level + "." + LevelSelectMenuScreenBase.pack, level_stars.ToString(CultureInfo.InvariantCulture));
 
                 if(WorldScreenBase.current_level == 2 && LevelSelectMenuScreenBase.pack == 1)
@@ -810,9 +810,9 @@ namespace TestApp.Classes.Game.Overlays
                         int levels_three_stars = 0;
                         int current_pack = LevelSelectMenuScreenBase.packs.IndexOf(p) + 1;
 
-                        for (int i2 = 1; i2 <= p.total_levels; i2++)
+                        for (int level = 1; level <= p.total_levels; level++)
                         {
-                            int s = int.Parse(MainGame.storage.get("stars" + i2 + "." + current_pack, "-1"), CultureInfo.InvariantCulture);
+                            int s = int.Parse(MainGame.storage.get("stars" + level + "." + current_pack, "-1"), CultureInfo.InvariantCulture);
 
                             if (s >= 0)
                             {
@@ -1135,9 +1135,9 @@ namespace TestApp.Classes.Game.Overlays
 
             if (level == 5 && pack == 1 || level == 10 && pack == 1 || level == 25 && pack == 1 || level == 25 && pack == 2 || (level == 0 && pack == 0))
             {
-                int level2 = int.Parse(MainGame.level_storage.get("vote_complete_" + level + "_" + pack, "0"), CultureInfo.InvariantCulture);
+                int vote_complete = int.Parse(MainGame.level_storage.get("vote_complete_" + level + "_" + pack, "0"), CultureInfo.InvariantCulture);
 
-                if (level2 == 0)
+                if (vote_complete == 0)
                 {
                     MainGame.level_storage.set("vote_complete_" + level + "_" + pack, "1");
 
@@ -1444,7 +1444,7 @@ namespace TestApp.Classes.Game.Overlays
 
             top_queue_assets = new List<Asset>();
 
-            int num = MainGame.world.BodyCount;
+            int body_count = MainGame.world.BodyCount;
             monster_rand = new Random(WorldScreenBase.current_level + LevelSelectMenuScreenBase.pack * 1000);
 
             meat_consumed = false;
@@ -1469,8 +1469,8 @@ namespace TestApp.Classes.Game.Overlays
                 entity.SetActive(false);
                 entity.body.SetLinearVelocity(Microsoft.Xna.Framework.Vector2.Zero);
                 entity.body.SetAngularVelocity(0);
-                ((Box2D.XNA.Body)entity.body).ResetMassData();
-                ((Box2D.XNA.Body)entity.body).Rotation = 0;
+                entity.body.ResetMassData();
+                entity.body.Rotation = 0;
                 entity.color = Microsoft.Xna.Framework.Color.White;
 
                 if (sizes.ContainsKey(entity) && !WorldScreenBase.editing)

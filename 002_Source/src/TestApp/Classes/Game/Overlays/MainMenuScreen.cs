@@ -50,7 +50,7 @@ namespace TestApp.Classes.Game.Overlays
             this.AddAsset(new Asset()
             {
                 asset = "logo",
-                Position = new Vector2((float)(GameRoot.width / 2), 100f),
+                Position = new Vector2(GameRoot.width / 2, 100f),
                 Align = Asset.RenderAlign.TopCenter,
                 start_transition = new FadeTransition() { duration = 500 },
                 end_transition = new FadeTransition() { duration = 500 }
@@ -59,7 +59,7 @@ namespace TestApp.Classes.Game.Overlays
             this.AddAsset(new AssetGroupButton()
             {
                 Align = Asset.RenderAlign.TopCenter,
-                Position = new Vector2((float)(GameRoot.width / 2), (float)(CenterPoint.Y - 106)),
+                Position = new Vector2(GameRoot.width / 2, CenterPoint.Y - 106),
                 start_transition = new FadeTransition() { duration = 500 },
                 end_transition = new FadeTransition() { duration = 500 },
                 click_callback = delegate()
@@ -85,7 +85,7 @@ namespace TestApp.Classes.Game.Overlays
             this.AddAsset(new AssetGroupButton()
             {
                 Align = Asset.RenderAlign.TopCenter,
-                Position = new Vector2((float)(GameRoot.width / 2 - 150), (float)(GameRoot.height - 220)),
+                Position = new Vector2(GameRoot.width / 2 - 150, GameRoot.height - 220),
                 start_transition = new SlideTransition() { duration = 500, direction = SlideTransition.Direction.Left },
                 end_transition = new SlideTransition() { duration = 500, direction = SlideTransition.Direction.Left },
                 click_callback = delegate()
@@ -101,7 +101,7 @@ namespace TestApp.Classes.Game.Overlays
             this.AddAsset(new AssetGroupButton()
             {
                 Align = Asset.RenderAlign.TopCenter,
-                Position = new Vector2((float)(GameRoot.width / 2 + 150), (float)(GameRoot.height - 220)),
+                Position = new Vector2(GameRoot.width / 2 + 150, GameRoot.height - 220),
                 start_transition = new SlideTransition() { duration = 500, direction = SlideTransition.Direction.Right },
                 end_transition = new SlideTransition() { duration = 500, direction = SlideTransition.Direction.Right },
                 tooltip_text = Strings.Current.share,
@@ -112,7 +112,7 @@ namespace TestApp.Classes.Game.Overlays
                     overlay.asset = new AssetGroup()
                     {
                         Align = Asset.RenderAlign.TopCenter,
-                        Position = new Vector2((float)(GameRoot.width / 2), (float)(GameRoot.height/2 - GameRoot.textures["about_bg"].Height))
+                        Position = new Vector2(GameRoot.width / 2, GameRoot.height/2 - GameRoot.textures["about_bg"].Height)
                     }.AddAssets(new Asset[]{
                         new Asset() { asset = "about_bg" },
                         new Asset() { asset = "about_logo", Position = new Vector2(15f,88f) },
@@ -145,7 +145,7 @@ namespace TestApp.Classes.Game.Overlays
             this.AddAsset(new AssetGroupButton()
             {
                 Align = Asset.RenderAlign.TopCenter,
-                Position = new Vector2((float)(GameRoot.width / 2), (float)(GameRoot.height - 220)),
+                Position = new Vector2(GameRoot.width / 2, GameRoot.height - 220),
                 start_transition = new SlideTransition() { duration = 500, direction = SlideTransition.Direction.Down },
                 end_transition = new SlideTransition() { duration = 500, direction = SlideTransition.Direction.Down },
                 click_callback = delegate()

@@ -205,8 +205,7 @@ AddAsset(new AssetGroupButton{
 					Position = new Vector2(GameRoot.width / 2 - 150,  GameRoot.height - 200),
 					tag = "level_display",
 					click_callback = ()=>{
-						var tmp = back_to_main_menu_asset;
-						tmp.end_transition = new SlideTransition{
+						back_to_main_menu_asset.end_transition = new SlideTransition{
 							duration = 500,
 							direction = SlideTransition.Direction.RIGHT,
 						};
@@ -393,10 +392,10 @@ AddAsset(new AssetGroupButton{
 				}
 			}
 
-			string total_levels_string = pack <= 2 ? pack.ToString() : "2"; 
+			string pack_monster_number = pack <= 2 ? pack.ToString() : "2"; 
 
 			if (pack == 13) {
-				total_levels_string = "3";
+				pack_monster_number = "3";
 			}
 			
 			AddAsset(new AssetGroup{
@@ -434,7 +433,7 @@ AddAsset(new AssetGroupButton{
 				asset = "pack_back",
 				Align = RenderAlign.Top,
 			}, this.current_monster = new Asset{
-				asset = "PACK" + total_levels_string,
+				asset = "PACK" + pack_monster_number,
 				Align = RenderAlign.Top,
 			}, new Asset{
 				asset = "pack_front",
@@ -491,8 +490,8 @@ AddAsset(new AssetGroupButton{
 		
 		private bool loadLevel(int new_level){
 			if(locks[new_level]){
-				var tri_screen = new SharePopup();
-				tri_screen.asset = new AssetGroup{
+				var locked_popup = new SharePopup();
+				locked_popup.asset = new AssetGroup{
 					Position = new Vector2(GameRoot.width / 2 - GameRoot.textures["about_bg"].Width / 2, GameRoot.height / 2 - GameRoot.textures["about_bg"].Height),
 				}.AddAssets(new Asset{
 					asset = "about_bg",
@@ -500,7 +499,7 @@ AddAsset(new AssetGroupButton{
 					asset = "locked",
 					Position = new Vector2(106, 4),
 				});
-				MainGame.activateOverlay(tri_screen);
+				MainGame.activateOverlay(locked_popup);
 				return false;
 			}else{
 				WorldScreenBase.current_level = new_level;

@@ -58,7 +58,7 @@ namespace TestApp.Classes.Game.Overlays
             AddAsset(sound_title);
             button_back_to_menu = new Vector2(40, GameRoot.height - 145);
 
-            Asset music_volume_slider_btn = ((AssetGroupButton)new AssetGroupButton()
+            Asset back_button = new AssetGroupButton()
             {
                 Align = Asset.RenderAlign.center,
                 Position = new Vector2(GameRoot.width / 2 - 150, GameRoot.height - 250),
@@ -69,7 +69,7 @@ namespace TestApp.Classes.Game.Overlays
                     setOverlay(typeof(MainMenuScreen), true);
                 },
                 tooltip_text = Strings.Current.back
-            }).AddAssets(new Asset[] { new Asset(){ 
+            }.AddAssets(new Asset[] { new Asset(){ 
                                                     asset = "ui/button_small"
                                                   },
                                         new Asset(){ 
@@ -77,7 +77,7 @@ namespace TestApp.Classes.Game.Overlays
                                                     Position = new Vector2(19,27)
                                                   }
             });
-            AddAsset(music_volume_slider_btn);
+            AddAsset(back_button);
 
             scale_bar = new ThreeSliceAsset();
             scale_bar.asset = "ui/scale_bar";
@@ -182,12 +182,12 @@ namespace TestApp.Classes.Game.Overlays
                 }
             });
         }
-        void updateVolume(Asset down_slider)
+        void updateVolume(Asset slider)
         {
-            float size = (down_slider.render_object.Position.X - (GameRoot.width / 2 - bar_size / 2)) / ((GameRoot.width / 2 + bar_size / 2 - down_slider.render_object.Width / GameRoot.scale) - (GameRoot.width / 2 - bar_size / 2));
-            down_slider.render_object.Color = size > 0 ? (down_slider == this.down_slider ? Color.Gray : Color.White) : Color.Red;
+            float size = (slider.render_object.Position.X - (GameRoot.width / 2 - bar_size / 2)) / ((GameRoot.width / 2 + bar_size / 2 - slider.render_object.Width / GameRoot.scale) - (GameRoot.width / 2 - bar_size / 2));
+            slider.render_object.Color = size > 0 ? (slider == this.down_slider ? Color.Gray : Color.White) : Color.Red;
             ThreeSliceAsset scale_bar = null;
-            if (down_slider == music_volume_slider)
+            if (slider == music_volume_slider)
             {
                 scale_bar = music_volume_slider_scale_bar;
                 setMusicVolume(size);
@@ -200,7 +200,7 @@ namespace TestApp.Classes.Game.Overlays
             scale_bar.render_object.texture.Update(new Rectangle(scale_bar.render_object.texture.Rectangle.X, scale_bar.render_object.texture.Rectangle.Y, (int)(size * bar_size), scale_bar.render_object.texture.Rectangle.Height), scale_bar.render_object.texture.TextureInstance);
             scale_bar.render_object.texture.Update();
         }
-        void bw() {
+        void backToMainMenu() {
             setOverlay(typeof(MainMenuScreen), true);
         }
     }

@@ -246,9 +246,9 @@ namespace TestApp.Classes.Game.Overlays
                 BackgroundScreen bg_overlay = (BackgroundScreen)MainGame.overlays.FirstOrDefault((check_overlay) => check_overlay.GetType() == typeof(BackgroundScreen));
                 if (bg_overlay != null)
                 {
-                    int back = (tl / 4) + 930;
-                    bg_overlay.generateNewBackground(back);
-                    MainGame.storage.set("background", back.ToString(CultureInfo.InvariantCulture));
+                    int new_background = (tl / 4) + 930;
+                    bg_overlay.generateNewBackground(new_background);
+                    MainGame.storage.set("background", new_background.ToString(CultureInfo.InvariantCulture));
                 }
             });
         }

@@ -59,9 +59,9 @@ namespace TestApp.Classes.Game.Enities.Custom {
         }
       
         public virtual Shape getShape() {
-            PolygonShape groundPolygon = new PolygonShape();
-            groundPolygon.SetAsBox(texture.Width / MainGame.pixel_in_meter * size.X / 2, texture.Height / MainGame.pixel_in_meter * size.Y / 2);
-            return groundPolygon;
+            PolygonShape shape = new PolygonShape();
+            shape.SetAsBox(texture.Width / MainGame.pixel_in_meter * size.X / 2, texture.Height / MainGame.pixel_in_meter * size.Y / 2);
+            return shape;
         }
 
         public override void update()
